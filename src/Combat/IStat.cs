@@ -1,0 +1,7 @@
+namespace Combat {
+	public interface IStat {
+		float getValue(StatType type);
+		float getValue(StatType type, float baseValue);
+		StatSnapshot getSnapshot();
+	}
+}

@@ -1,0 +1,8 @@
+using Loading;
+
+namespace Game
+{
+    public class LibraryConstraint : Library<LibraryConstraint, ConstraintData>, LoadableDataObject
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace GameUtil {
+	public interface ILoadTarget {
+		float getPercentLoaded();
+	}
+}

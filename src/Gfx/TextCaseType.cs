@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Gfx {
+	public enum TextCaseType {
+		/// <summary>
+		/// Text appears naturally.
+		/// </summary>
+		NORMAL,
+		
+		/// <summary>
+		/// All letters are uppercase.
+		/// </summary>
+		ALL_CAP,
+		
+		/// <summary>
+		/// All letters are lowercase.
+		/// </summary>
+		ALL_LOWERCASE
+	}
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+namespace Loading {
+	public interface ILibrary {
+		List<string> getElementNames();
+	}
+}

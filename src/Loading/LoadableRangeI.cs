@@ -1,0 +1,81 @@
+/*
+ * Editor parameter for an integer range, built on LoadableParam. It draws a row with Start and End
+ * integer fields and saves the range as text under P. That text is parsed back with
+ * Math.RangeI.Parse.
+ */
+using System;
+
+using UnityEngine;
+
+using Util;
+using Math;
+
+namespace Loading
+{
+    public class LoadableRangeI : LoadableParam<Math.RangeI>
+    {
+        /// <summary>
+        /// Instances are reused through this pool; CreateInstance and FromJson set the fields that
+        /// are used.
+        /// </summary>
+        static private Pool<LoadableRangeI> Pool_ = PoolMgr.CreatePool<LoadableRangeI>();
+
+        static public LoadableRangeI CreateInstance(
+            string loadParamName, Math.RangeI defaultVal, Action<System.Object, Math.RangeI> loadCallback)
+        {
+            var ml = Pool_.create();
+            ml.init(loadParamName, defaultVal, loadCallback);
+            return ml;
+        }
+
+        public override void free()
+        {
+            Pool_.free(this);
+        }
+
+        public override Loadable CloneAsLoadable()
+        {
+            LoadableRangeI clone = Pool_.create();
+            clone.init(this);
+            return clone;
+        }
+        
+        protected override void doOnGUI()
+        {
+            EditorUtilWrapper.BeginHorizontal();
+            EditorUtilWrapper.IndentedPrefixLabel(this.name_);
+            EditorUtilWrapper.BeginTempIndent();
+            // Each label's width is set to its text width, so the two int fields split the rest of
+            // the row.
+            GUIContent startLabel = new GUIContent("Start");
+            GUIContent endLabel = new GUIContent("End");
+            EditorUtilWrapper.LabelField(startLabel, GUILayout.Width(GUI.skin.label.CalcSize(startLabel).x));
+            this.param_.start_ = EditorUtilWrapper.IntField(this.param_.start_, GUILayout.ExpandWidth(true));
+            EditorUtilWrapper.LabelField(endLabel, GUILayout.Width(GUI.skin.label.CalcSize(endLabel).x));
+            this.param_.end_ = EditorUtilWrapper.IntField(this.param_.end_, GUILayout.ExpandWidth(true));
+            EditorUtilWrapper.EndTempIndent();
+            EditorUtilWrapper.EndHorizontal();
+        }
+
+        protected override JsonNode doToJson()
+        {
+            JsonNode node = Json.Create();
+            node["N"] = this.name_;
+            // Saved as text; loading works only while Math.RangeI.Parse accepts this ToString
+            // output.
+            node["P"] = this.param_.ToString();
+            return node;
+        }
+
+        /// <summary>
+        /// loadForEditor is not used, because the value has no editor-only state.
+        /// </summary>
+        static new public Loadable FromJson(JsonNode data, bool loadForEditor)
+        {
+            LoadableRangeI res = Pool_.create();
+            res.name_ = (string)data["N"];
+            res.param_ = Math.RangeI.Parse((string)data["P"]);
+            return res;
+        }
+    }
+}

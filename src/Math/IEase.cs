@@ -1,0 +1,5 @@
+namespace Math {
+	public interface IEase {
+		float getValue(float ratio);
+	}
+}

@@ -1,0 +1,8 @@
+namespace Math {
+	public interface IRotatable {
+		float getOrientation();
+
+		// Set the direction of this object in degrees
+		void setOrientation(float angleDeg);
+	}
+}

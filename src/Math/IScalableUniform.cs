@@ -1,0 +1,6 @@
+namespace Math {
+	public interface IScalableUniform {
+		void setScaleUniform(float scale);
+		float getScaleUniform();
+	}
+}

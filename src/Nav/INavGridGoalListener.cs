@@ -1,0 +1,6 @@
+namespace Nav {
+	public interface INavGridGoalListener {
+		void onGoalRemoved(int goalLayer);
+		void onGoalAdded(int goalLayer);
+	}
+}

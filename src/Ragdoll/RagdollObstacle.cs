@@ -1,0 +1,9 @@
+using Math;
+
+using Util;
+
+namespace Ragdoll {
+	public interface RagdollObstacle : IMoveable, IFreeable {
+		void setScaleUniform(float scale);
+	}
+}

@@ -1,0 +1,5 @@
+namespace Rand {
+	public interface IPossibility {
+		float getChance();
+	}
+}

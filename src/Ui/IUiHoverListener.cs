@@ -1,0 +1,5 @@
+namespace Ui {
+	public interface IUiHoverListener {
+		void fakeHover(UnityEngine.Vector2 pos);
+	}
+}

@@ -1,0 +1,5 @@
+namespace Ui {
+	public enum TransitionType {
+		FADE, SCALE
+	}
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace Util {
+	internal interface FxList : IFinishable, ICloneable {
+		void resetTarget(System.Object target);
+	}
+}

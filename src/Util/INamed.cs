@@ -1,0 +1,8 @@
+namespace Util {
+	/**
+	 * A named interface.
+	 */
+	public interface INamed {
+		string getName();
+	}
+}

@@ -1,0 +1,5 @@
+namespace Util {
+	public interface IUpdated : IFreeable {
+		void update(float elapsedTime);
+	}
+}

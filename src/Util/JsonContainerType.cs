@@ -1,0 +1,6 @@
+namespace Util {
+	public enum JsonContainerType {
+		Array,
+		Object
+	}
+}

@@ -1,0 +1,6 @@
+namespace Util {
+	public enum JsonTextMode {
+		Compact,
+		Indent,
+	}
+}

@@ -1,0 +1,7 @@
+namespace Util.Serialization {
+	public interface IAssistedSerializable {
+		void preSerialize();
+
+		void postDeserialize();
+	}
+}
