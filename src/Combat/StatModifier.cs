@@ -7,9 +7,9 @@ using Loading;
 
 namespace Combat {
   public class StatModifier : ICloneable {
-    public static readonly StatModifier NULL_MODIFIER = new StatModifier();
     public static readonly float DEFAULT_MOD = 0.0f;
     public static readonly float DEFAULT_MUL = 1.0f;
+    public static readonly StatModifier NULL_MODIFIER = new StatModifier();
 
     public float mod_;
     public float mul_;

@@ -499,6 +499,7 @@ namespace Combat {
     }
 
     private TargeterExclude(TargeterExclude o) {
+      pos_ = o.pos_;
       area_ = o.area_.Clone() as CollisionShape;
       target_ = o.target_;
       targetedTeams_ = o.targetedTeams_;

@@ -41,6 +41,7 @@ namespace Combat
 
 		private TargeterHysteretic(TargeterHysteretic o)
 		{
+			pos_ = o.pos_;
 			combatEngRef_ = o.combatEngRef_;
 			acquireArea_ = o.acquireArea_.Clone() as CollisionShape;
 			releaseArea_ = o.releaseArea_.Clone() as CollisionShape;

@@ -29,6 +29,7 @@ namespace Combat
 		{
 			Vector2 pos = o.area_.getPosition();
 			area_.moveTo(pos);
+			pos_ = pos;
 			combatEngRef_ = o.combatEngRef_;
 			range_ = o.range_;
 			target_ = o.target_;

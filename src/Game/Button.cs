@@ -10,26 +10,11 @@
  */
 using System;
 using UnityEngine;
-using Collision = Game.Core.Collision;
-using Input = Game.Core.Input;
-using Gfx = Game.Core.Gfx;
-using Isometric = Game.Core.Isometric;
-using Ui = Game.Core.Ui;
-using Limbo = Game.Core.Limbo;
-using Loading = Game.Core.Loading;
-using Math = Game.Core.Math;
-using Platform = Game.Core.Platform;
-using Procedural = Game.Core.Procedural;
-using Scene = Game.Core.Scene;
-using Sound = Game.Core.Sound;
-using Util = Game.Core.Util;
 using Collections = System.Collections.Generic;
 
-namespace Game {
-namespace Core {
 namespace Ui
 {
-	public class Button : Util.Affectable<Button>, IButton
+	public class Button : Util.Affectable<Button>, IButton, ICloneable, Math.IScalableUniform
 	{
 		/// <summary>
 		/// Shared hit shape reused by every constructor that starts from a box: it is reset to the
@@ -1111,6 +1096,4 @@ namespace Ui
 			Input.InputMgr.Instance_.removeInteractiveObject(interactiveObj_);
 		}
 	}
-}
-}
 }

@@ -9,20 +9,8 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Collision = Game.Core.Collision;
-using Debug = Game.Core.Debug;
-using Input = Game.Core.Input;
-using Gfx = Game.Core.Gfx;
-using Ui = Game.Core.Ui;
-using Limbo = Game.Core.Limbo;
-using Math = Game.Core.Math;
-using Procedural = Game.Core.Procedural;
-using Scene = Game.Core.Scene;
-using Sound = Game.Core.Sound;
-using Util = Game.Core.Util;
+using Util;
 
-namespace Game {
-namespace Core {
 namespace Ui
 {
 	public class ButtonCycle : IButton
@@ -163,7 +151,7 @@ namespace Ui
     	{
     		foreach(Button btn in btns_)
     		{
-    			btn.setVisible(visible);
+    			btn.setVisible(visible && btn == btns_[index_]);
     		}
 		}
 		
@@ -245,6 +233,4 @@ namespace Ui
 			btns_.ClearAndFree();
 		}
 	}
-}
-}
 }

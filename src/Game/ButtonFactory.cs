@@ -7,19 +7,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Collision = Game.Core.Collision;
-using Input = Game.Core.Input;
-using Gfx = Game.Core.Gfx;
-using Ui = Game.Core.Ui;
-using Limbo = Game.Core.Limbo;
-using Loading = Game.Core.Loading;
-using Math = Game.Core.Math;
-using Procedural = Game.Core.Procedural;
-using Scene = Game.Core.Scene;
-using Sound = Game.Core.Sound;
 
-namespace Game {
-namespace Core {
 namespace Ui
 {
 	public class ButtonFactory
@@ -102,6 +90,4 @@ namespace Ui
 								onReleased);
 		}
 	}
-}
-}
 }

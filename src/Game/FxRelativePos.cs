@@ -7,20 +7,7 @@
  */
 using System;
 using UnityEngine;
-using Collision = Game.Core.Collision;
-using Gfx = Game.Core.Gfx;
-using Ui = Game.Core.Ui;
-using Isometric = Game.Core.Isometric;
-using Limbo = Game.Core.Limbo;
-using Math = Game.Core.Math;
-using Platform = Game.Core.Platform;
-using Procedural = Game.Core.Procedural;
-using Scene = Game.Core.Scene;
-using Sound = Game.Core.Sound;
-using Util = Game.Core.Util;
 
-namespace Game {
-namespace Core {
 namespace Ui
 {
 	public abstract class FxRelativePos : Util.Fx<Math.IMoveable>
@@ -139,6 +126,4 @@ namespace Ui
 			Pool_.free(this);
 		}
 	}
-}
-}
 }

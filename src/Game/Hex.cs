@@ -1,6 +1,4 @@
-using Audio;
 using Combat;
-using CombatUI;
 using Ease;
 using Game.Core;
 using GameUtil;
@@ -13,8 +11,6 @@ using Rand;
 using Scene;
 using System;
 using System.Collections.Generic;
-using Tweaks;
-using UI;
 using UnityEngine;
 using Util;
 
@@ -301,7 +297,7 @@ namespace Game
 			{
 				return 1;
 			}
-			return RandomUtil.getRandomValue(spawnQty_);
+			return RandomUtil.GetRandomValue(spawnQty_);
 		}
 
 		public bool hasTag(LandmarkTag tag)

@@ -8,20 +8,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Gfx = Game.Core.Gfx;
-using Ui = Game.Core.Ui;
-using Collision = Game.Core.Collision;
-using Isometric = Game.Core.Isometric;
-using Limbo = Game.Core.Limbo;
-using Math = Game.Core.Math;
-using Platform = Game.Core.Platform;
-using Procedural = Game.Core.Procedural;
-using Scene = Game.Core.Scene;
-using Sound = Game.Core.Sound;
-using Util = Game.Core.Util;
 
-namespace Game {
-namespace Core {
 namespace Ui
 {
 	public abstract class Layout : ICloneable
@@ -131,6 +118,4 @@ namespace Ui
 			return new LayoutHorizontal(align_, type_, spacer_);
 		}
 	}
-}
-}
 }

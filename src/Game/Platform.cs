@@ -13,12 +13,11 @@ namespace Game
 
 	public class PlatformData : CustomEnum<PlatformData>
 	{
+		private static Dictionary<Platform, PlatformData> PlatformToData_ = new Dictionary<Platform, PlatformData>();
 		public static readonly PlatformData MOBILE = new PlatformData("Mobile", Platform.MOBILE, false, false, false, false);
 		public static readonly PlatformData MOBILE_WITH_ADS = new PlatformData("Mobile With Ads", Platform.MOBILE_WITH_ADS, false, true, false, false);
 		public static readonly PlatformData DESKTOP = new PlatformData("Desktop", Platform.DESKTOP, true, false, true, true);
 		public static readonly PlatformData DESKTOP_NO_STEAM = new PlatformData("Desktop With Ads", Platform.DESKTOP_NO_STEAM, true, true, false, true);
-
-		private static Dictionary<Platform, PlatformData> PlatformToData_ = new Dictionary<Platform, PlatformData>();
 
 		public static PlatformData FromPlatform(Platform platform)
 		{

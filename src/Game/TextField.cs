@@ -1,19 +1,10 @@
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using UnityEngine.UI;
 
-using Collision = Game.Collision;
-using Util = Game.Util;
-using Math = Game.Math;
-using Gfx = Game.Gfx;
-using Input = Game.Input;
-using Scene = Game.Scene;
 
-namespace Game
+namespace Ui
 {
-    namespace Ui
-    {
         //----------------------------------------------
         /// <summary>
         /// A visual and interactive text field.
@@ -210,6 +201,7 @@ namespace Game
                         cursorStart_ = cursorEnd_;
 
                         updateText();
+                        touchScreen_ = null;
                     }
                 }
 
@@ -776,7 +768,7 @@ namespace Game
             //--------------------------------------------------
             public bool onCopy(Input.InputAction action, Input.InputState state)
             {
-                if (hasFocus_ &&
+                if (hasFocus_ && isCtrlDown_ &&
                     cursorStart_ != cursorEnd_)
                 {
                     Util.ClipboardUtil.ToClipboard(text_.ToString(Math.MathUtil.MinCopy(cursorStart_, cursorEnd_), Math.MathUtil.AbsCopy(cursorEnd_ - cursorStart_)));
@@ -787,7 +779,7 @@ namespace Game
             //--------------------------------------------------
             public bool onCut(Input.InputAction action, Input.InputState state)
             {
-                if (hasFocus_)
+                if (hasFocus_ && isCtrlDown_)
                 {
                     Util.ClipboardUtil.ToClipboard(text_.ToString(Math.MathUtil.MinCopy(cursorStart_, cursorEnd_), Math.MathUtil.AbsCopy(cursorEnd_ - cursorStart_)));
                     replaceSelectionWith("");
@@ -803,7 +795,7 @@ namespace Game
             //--------------------------------------------------
             public bool onPaste(Input.InputAction actino, Input.InputState state)
             {
-                if (hasFocus_)
+                if (hasFocus_ && isCtrlDown_)
                 {
                     string cb = Util.ClipboardUtil.FromClipboard();
                     if (cb != null && cb.Length > 0)
@@ -884,5 +876,4 @@ namespace Game
                 Input.InputMgr.Instance_.removeInputActionListener(Input.InputAction.V, Input.InputState.RELEASED, inputGroups_, onPaste);
             }
         }
-    }
 }

@@ -13,7 +13,7 @@ using TMPro;
 
 namespace Gfx {
 
-public class Graphic : Affectable<Graphic>, IFadeable {
+public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
   private readonly static int COLOR_SHADER_ID = Shader.PropertyToID("_Color");
 
   private const int MAX_VERT_ALPHA_COUNT = 300;

@@ -20,7 +20,7 @@ public class GraphicAssembly : Graphic {
   private static List<Loadable> GetLoadableParams() {
     var loadables = new List<Loadable>();
     loadables.Add(LoadableList.CreateInstance<GraphicAssemblyInfo>(
-      "GraphicInfos", null, SetGraphics) as LoadableList<GraphicAssemblyInfo>
+      "GraphicInfos", null, SetGraphics)
     );
     return loadables;
   }

@@ -1,5 +1,3 @@
-using Bin;
-using Bin.Rendering;
 using UnityEngine;
 
 namespace Gfx {

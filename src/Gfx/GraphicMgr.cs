@@ -9,8 +9,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
-using UnityEngine.UI;
 
 using Limbo;
 using Math;
@@ -115,14 +113,15 @@ namespace Gfx {
 
       // Update in the active group
       for (GraphicSceneObject it = sceneObjs_.next_; it != sceneObjs_; it = it.next_) {
-        // Objects whose group_ differs from activeGroup_ are not advanced this frame.
-        if (activeGroup_ == it.group_) {
+        // Objects whose group_ differs from activeGroup_ are not advanced this frame, nor are
+        // objects freed earlier in this update, whose removal is still queued.
+        if (activeGroup_ == it.group_ && it.subscribed_) {
           it.update(elapsedTime);
         }
       }
 
       for (TextSceneObject it = textSceneObjs_.next_; it != textSceneObjs_; it = it.next_) {
-        if (activeGroup_ == it.group_) {
+        if (activeGroup_ == it.group_ && it.subscribed_) {
           it.update(elapsedTime);
         }
       }

@@ -19,7 +19,7 @@ using Limbo;
 namespace Gfx {
   // A Scene Object that can be rendered on screen. Unlike other scene objects, a graphic scene object
   // does not implement the actual rendering, but instead owns a graphic and delegates the rendering to it.
-  public class GraphicSceneObject : SceneObject, IUiElement {
+  public class GraphicSceneObject : SceneObject, IUiElement, IFadeable, IScalableUniform {
 
     // List ---------------------
     internal void removeFromList() {
@@ -64,7 +64,7 @@ namespace Gfx {
       }
     }
     internal GraphicSceneObject prev_, next_;     // Prev and next pointers of the doubly linked list.
-    bool subscribed_ = false;
+    internal bool subscribed_ = false;
     // The graphic group this scene object belongs to. Will be updated and rendered if the group is
     // active.
     internal GraphicGroup group_;

@@ -4,8 +4,6 @@ using Loadable = Loading.Loadable;
 using Math;
 using Rand;
 using System.Collections.Generic;
-using Assert = Utils.Assert;
-using Assets = Loading.Assets;
 using U   = UnityEngine;
 
 //holds information about how a particle should be emitted at a given point.

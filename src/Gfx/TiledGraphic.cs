@@ -180,7 +180,7 @@ namespace Gfx {
       }
     }
 
-    void setShapeBorder(Vector3[] vertices, float lineWidth, bool closed, Color32 color, Mesh target) {
+    internal static void setShapeBorder(Vector3[] vertices, float lineWidth, bool closed, Color32 color, Mesh target) {
       int vertEgdes = vertices.Length / 2;
       var colors = new Color32[vertices.Length];
       var uvs = new Vector2[vertices.Length];
@@ -219,7 +219,7 @@ namespace Gfx {
       setMesh(vertices, uvs, colors, indices, target);
     }
 
-    void setLine(Vector2 start, Vector2 end, float borderWidth, Color32 color, Mesh target) {
+    internal static void setLine(Vector2 start, Vector2 end, float borderWidth, Color32 color, Mesh target) {
       Vector2 forward = end - start;
       forward.Normalize();
       Vector2 right = forward.PerpCopy();
@@ -252,7 +252,7 @@ namespace Gfx {
       setMesh(lineVerts, lineFaceUVs, lineColors32, indices, target);
     }
 
-    void setMesh(Vector3[] verts, Vector2[] uvs, Color32[] colors, int[] indices, Mesh target) {
+    internal static void setMesh(Vector3[] verts, Vector2[] uvs, Color32[] colors, int[] indices, Mesh target) {
       target.Clear();
       target.vertices = verts;
       target.triangles = indices;

@@ -42,10 +42,10 @@ namespace Ik {
     public Vector2 updateToTarget(Vector2 startPos, float parentAngle, Vector2 target, float ratio = 1, float reachedThresholdSqrd = 0.00001f) {
       Vector2 endPos = getEndPos(startPos, parentAngle);
       if (child_ != null) {
-        endPos = child_.updateToTarget(endPos, ClampedAngle(parentAngle + currAngle_), target, ratio);
+        endPos = child_.updateToTarget(endPos, MathUtil.ClampedAngle(parentAngle + currAngle_), target, ratio);
       }
 
-      if (DistSqrd(endPos, target) > reachedThresholdSqrd) {
+      if (Vector2Util.DistSqrd(endPos, target) > reachedThresholdSqrd) {
         endPos = getCloseTo(startPos, endPos, parentAngle, target, ratio);
       }
       return endPos;
@@ -62,14 +62,14 @@ namespace Ik {
       }
 
       // Find rotation amount.
-      float currOrientation = GetOrientation(dir);
-      float angleDiff = ClampedAngle(GetOrientation(targetDir) - currOrientation);
-      float angleTarget = ClampedAngle(currAngle_ + angleDiff);
-      float restrainedAngle = ClampedAngle(constraints_.clamp(angleTarget) - currAngle_) * ratio;
+      float currOrientation = Vector2Util.GetOrientation(dir);
+      float angleDiff = MathUtil.ClampedAngle(Vector2Util.GetOrientation(targetDir) - currOrientation);
+      float angleTarget = MathUtil.ClampedAngle(currAngle_ + angleDiff);
+      float restrainedAngle = MathUtil.ClampedAngle(constraints_.clamp(angleTarget) - currAngle_) * ratio;
       currAngle_ += restrainedAngle;
 
       // Move the end pos by rotating around start pos.
-      return startPos + RotateCopy(endPos - startPos, restrainedAngle);
+      return startPos + Vector2Util.RotateCopy(endPos - startPos, restrainedAngle);
     }
 
     public void addPointsTo(List<Vector2> container, Vector2 startPos, float parentAngle) {

@@ -34,6 +34,10 @@ namespace Input {
         replaying_ = replaying;
         timeStamp_ = timeStamp;
         activeGroup_ = activeGroup;
+        for (int i = 0; i < controllers_.Count; i++)
+        {
+            controllers_[i] = new Controller(i + 1, ControllerType.NONE);
+        }
     }
 
     public InputState getKeyState(int keyCode)

@@ -1,4 +1,3 @@
-using Data;
 using Math;
 using Loading;
 using UnityEngine;

@@ -282,7 +282,7 @@ public class InteractiveObject : CollidableObject<InteractiveObject> {
 		return new InteractiveObject(
 			(CollisionShape)getShape(),
 			sType_, zGroup_, z_, inputGroups_,
-			propagate_, onClick_, onHover_, onHoverOut_, onDown_, onDownOut_,
+			propagate_, keepOnDownOut_, onClick_, onHover_, onHoverOut_, onDown_, onDownOut_,
 			onReleased_, onReleasedOut_
 		);
 	}

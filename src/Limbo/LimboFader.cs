@@ -1,6 +1,6 @@
 namespace Limbo {
   using Util;
-  using UI;
+  using Ui;
 
   internal class LimboFader : IFinishable, IUpdated, IFreeable {
     private IFadeable obj_;

@@ -1,6 +1,6 @@
 namespace Limbo {
   using System.Collections.Generic;
-  using UI;
+  using Ui;
   using Util;
 
   public class LimboMgr {

@@ -1,6 +1,6 @@
 namespace Limbo {
   using Util;
-  using UI;
+  using Ui;
 
   internal class LimboUpdatedFader : IFinishable, IUpdated, IFreeable {
     private IUpdatedFadable obj_;

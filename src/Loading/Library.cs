@@ -73,7 +73,7 @@ namespace Loading
             if (hasElement(name))
                 return elementMap_[name];
 
-            return null;
+            return default(ElementType);
         }
 
         //Normally used for Unity serialization, as opposed to file loading

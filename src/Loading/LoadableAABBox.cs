@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Util;
+using static Loading.LoadableUtil;
 using Math;
 
 namespace Loading {

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Util;
+using static Loading.LoadableUtil;
 
 namespace Loading {
 	public class LoadableAudioClip : Loadable {

@@ -1,5 +1,6 @@
 using System;
 using Util;
+using static Loading.LoadableUtil;
 using UnityEngine;
 
 namespace Loading {

@@ -373,11 +373,11 @@ public class LoadableData : IFreeable
     static public LoadableData FromJson(JsonNode data, bool loadForEditor)
     {
         LoadableData loadableData = new LoadableData();
+        loadableData.loadables_ = new List<Loadable>();
 
         int debug = data.Count;
         if (debug > 0)
         {
-            loadableData.loadables_ = new List<Loadable>();
             foreach (JsonNode loadable in data[LOADABLES_KEY].Children)
             {
                 loadableData.loadables_.Add(Loadable.FromJson(loadable, loadForEditor));
@@ -393,12 +393,12 @@ public class LoadableData : IFreeable
     static public IEnumerator IterativeFromJson(JsonNode data, bool loadForEditor, Reference<LoadableData> returnLoadableData)
     {
         LoadableData loadableData = new LoadableData();
+        loadableData.loadables_ = new List<Loadable>();
 
         int debug = data.Count;
         if (debug > 0)
         {
             TimeProfiler.Start("MLoadables start");
-            loadableData.loadables_ = new List<Loadable>();
 
             JsonNode loadablesList = data[LOADABLES_KEY];
             Reference<Loadable> loadable = Reference<Loadable>.Create();

@@ -48,6 +48,7 @@ namespace Loading
 			if (other_.typeAsString_ == typeAsString_)
 			{
 				loadCallback_ = other_.loadCallback_;
+				valueType_ = other_.valueType_;
 				return true;
 			}
 			return false;
@@ -56,7 +57,7 @@ namespace Loading
 		public override void load(object target)
 		{
 			ReflectionUtil.Invoke(ReflectionUtil.MakeGeneric(
-				ReflectionUtil.GetAnyMethod(GetType(), "loadHelper", new System.Type[] { typeof(object), GetType() }),
+				ReflectionUtil.GetAnyMethod(GetType(), "loadHelper", new System.Type[] { typeof(object) }),
 				valueType_), this, target);
 		}
 

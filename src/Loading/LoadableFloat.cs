@@ -39,14 +39,14 @@ namespace Loading
 		{
 			JsonNode data_ = Json.Create();
 			data_["N"] = name_;
-			data_["P"] = param_.ToString();
+			data_["P"] = param_.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			return data_;
 		}
 
 		public static Loadable FromJson(JsonNode data, bool loadForEditor)
 		{
 			LoadableFloat loadable_ = Pool_.create();
-			loadable_.param_ = float.Parse((string)data["P"]);
+			loadable_.param_ = float.Parse((string)data["P"], System.Globalization.CultureInfo.InvariantCulture);
 			loadable_.name_ = (string)data["N"];
 			return loadable_;
 		}

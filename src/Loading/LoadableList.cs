@@ -69,7 +69,9 @@ namespace Loading {
 			LoadableList ret = null;
 			
 			Type type = typeof(T);
-			if (type == typeof(int)) {
+			if (type == typeof(bool)) {
+				ret = CreateInstance<T, LoadableBool>(loadParamName, defaultVal, loadCallback);
+			} else if (type == typeof(int)) {
 				ret = CreateInstance<T, LoadableInt>(loadParamName, defaultVal, loadCallback);
 			} else if (type == typeof(uint)) {
 				ret = CreateInstance<T, LoadableUint>(loadParamName, defaultVal, loadCallback);
@@ -557,6 +559,8 @@ namespace Loading {
 			} else if (loadableType_.IsAssignableFrom(typeof(LoadableObjectBase))
 				|| loadableType_.IsAssignableFrom(typeof(LoadableObjectSuperclass))) {
 				method = Util.ReflectionUtil.GetAnyMethod(GetType(), "createLoadableObject");
+			} else if (loadableType_ == typeof(LoadableEnum)) {
+				method = Util.ReflectionUtil.GetAnyMethod(GetType(), "createLoadableEnum");
 			} else if (loadableType_ == typeof(LoadableCustomEnum)) {
 				method = Util.ReflectionUtil.GetAnyMethod(GetType(), "createLoadableCustomEnum");
 			} else if (loadableType_ == typeof(LoadableCustomFlag)) {
@@ -584,6 +588,9 @@ namespace Loading {
 		 */
 		public Loadable createLoadableObject<T>(T defaultVal) {
 			return LoadableObject.CreateInstance<T>("", null);
+		}
+		public Loadable createLoadableEnum<T>(T defaultVal) {
+			return LoadableEnum.CreateInstance<T>(createElemName(loadables_.Count), defaultVal, null);
 		}
 		public Loadable createLoadableCustomEnum<T>(T defaultVal) where T : Util.CustomEnum<T> {
 			return LoadableCustomEnum.CreateInstance<T>(createElemName(loadables_.Count), defaultVal, null, false);

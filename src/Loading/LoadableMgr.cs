@@ -95,7 +95,7 @@ public class LoadableMgr
                 }
             }
             TimeProfiler.Stop("Loadables");
-            AnalyticMgr.Instance_.sendCustomEvent("GameLoaded", new Dictionary<string, object>() { { "LoadingTime", TimeProfiler.Instance_.getTime("LoadableMgr init") } });
+            AnalyticMgr.Instance_.sendCustomEvent("GameLoaded", new Dictionary<string, object>() { { "LoadingTime", TimeProfiler.Instance_.getTime("Loadables") } });
 
         }
     }

@@ -33,7 +33,7 @@ namespace Loading
         public override Loadable CloneAsLoadable()
         {
             LoadableUint clone = Pool_.create();
-            clone.init(this);
+            clone.init(this.name_, (uint)this.param_, this.loadCallback_);
             return clone;
         }
         /// <summary>
@@ -90,9 +90,9 @@ namespace Loading
         }
 
         /// <summary>
-        /// Returns the boxed int, not a uint.
+        /// Returns the boxed uint, as load hands it on.
         /// </summary>
-        public override System.Object getValue() { return (this.param_); }
+        public override System.Object getValue() { return ((uint)this.param_); }
 
         protected override JsonNode doToJson()
         {

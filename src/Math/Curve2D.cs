@@ -342,8 +342,8 @@ namespace Math {
                 lastPoint = currentPoint;
             }
 
-            // t is at t minimum, but we alter to normalize the O(n^2) issue for us
-            float newT = currentT + ((goalPos - lastPos) / (currentPos - lastPos)) * timeInterval;
+            // currentT ends the chord that passed goalPos; interpolate from the chord's start
+            float newT = currentT - timeInterval + ((goalPos - lastPos) / (currentPos - lastPos)) * timeInterval;
             val = getValue(newT);
 
             return val;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Math
@@ -192,7 +193,7 @@ namespace Math
             startString = startString.Substring(1);
             endString = endString.Substring(0, endString.Length - 1);
 
-            return new Range(float.Parse(startString), float.Parse(endString));
+            return new Range(float.Parse(startString, CultureInfo.InvariantCulture), float.Parse(endString, CultureInfo.InvariantCulture));
         }
 	}
 }

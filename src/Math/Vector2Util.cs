@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Text;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Math
@@ -516,7 +517,7 @@ namespace Math
             xString = xString.Substring(1);
             yString = yString.Substring(0, yString.Length - 1);
 
-            return new Vector2(float.Parse(xString), float.Parse(yString));
+            return new Vector2(float.Parse(xString, CultureInfo.InvariantCulture), float.Parse(yString, CultureInfo.InvariantCulture));
         }
 
         public static Vector2 Parse(string data)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Math
@@ -273,7 +274,7 @@ namespace Math
             xString = xString.Substring(1);
             zString = zString.Substring(0, zString.Length - 1);
 
-            return new Vector3(float.Parse(xString), float.Parse(yString), float.Parse(zString));
+            return new Vector3(float.Parse(xString, CultureInfo.InvariantCulture), float.Parse(yString, CultureInfo.InvariantCulture), float.Parse(zString, CultureInfo.InvariantCulture));
         }
 
         public static Vector3 Parse(string data)

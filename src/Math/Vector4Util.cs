@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Math
@@ -37,7 +38,7 @@ namespace Math
             xString = xString.Substring(1);
             wString = wString.Substring(0, wString.Length - 1);
 
-            return new Vector4(float.Parse(xString), float.Parse(yString), float.Parse(zString), float.Parse(wString));
+            return new Vector4(float.Parse(xString, CultureInfo.InvariantCulture), float.Parse(yString, CultureInfo.InvariantCulture), float.Parse(zString, CultureInfo.InvariantCulture), float.Parse(wString, CultureInfo.InvariantCulture));
         }
 
         public static Vector4 Parse(string data)

@@ -6,6 +6,7 @@ namespace Ragdoll {
   public class RagdollParticle {
 
     public const float GRAPHIC_STRETCH_SPEED= 65.0f;
+    public const float MAX_DEATH_TIME = float.MaxValue;
 
     internal RagdollParticle next_       = null;
     internal float killTime_;

@@ -7,7 +7,7 @@ using Util;
 using Math;
 
 namespace Ui {
-  public class UiContainer : Affectable<UiContainer>, IUiElement, IBounded {
+  public class UiContainer : Affectable<UiContainer>, IUiElement, IBounded, System.ICloneable {
     private IBounded parent_;
     private StyleContainer style_;
     private Vector2 pos_;

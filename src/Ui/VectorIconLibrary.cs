@@ -5,7 +5,6 @@ using Scene;
 using Input;
 using Collision;
 using Math;
-using Platform;
 
 using UnityEngine;
 

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace Util
 {
-public class Affectable<T> : IAffectable<T>
+public class Affectable<T> : IAffectable<T>, IFreeable
   where T : class, IAffectable<T>, ICloneable
 {
   /// <summary>

@@ -16,6 +16,8 @@ namespace Util
     {
         private static T CreateSize()
         {
+            // T's members are made first (when SIZE is what is reached first), so SIZE counts them.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(T).TypeHandle);
             return ReflectionUtil.CreateEmpty<T>();
         }
 

@@ -13,8 +13,9 @@ namespace Util
         {
             if (TypeUtil.IsUserDefinedType(type))
             {
-                if (!SubclassCache_.ContainsKey(type))
+                if (!UserSubclassesCached_)
                 {
+                    UserSubclassesCached_ = true;
                     Type[] types = Assembly.GetExecutingAssembly().GetTypes();
                     for (int i = 0; i < types.Length; i++)
                     {
@@ -22,8 +23,8 @@ namespace Util
                     }
                 }
 
-                IReadOnlyList<Type> ret = SubclassCache_[type];
-                return ret;
+                List<Type> ret;
+                return SubclassCache_.TryGetValue(type, out ret) ? ret : new List<Type>();
             }
 
             if (SubclassCache_.ContainsKey(type))
@@ -67,8 +68,8 @@ namespace Util
                 }
             }
 
-            SubclassCache_[type] = new List<Type>(subclassCollector);
             subclassCollector.Remove(type);
+            SubclassCache_[type] = new List<Type>(subclassCollector);
             return subclassCollector;
         }
 
@@ -680,6 +681,7 @@ namespace Util
         private const BindingFlags PUBLIC_FLAGS = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
         private static readonly Dictionary<Type, List<Type>> SubclassCache_ = new Dictionary<Type, List<Type>>();
+        private static bool UserSubclassesCached_ = false;
         private static readonly Dictionary<Type, List<Type>> DirectSubclassCache_ = new Dictionary<Type, List<Type>>();
         private static readonly Dictionary<string, Type> FullNameToClass_ = new Dictionary<string, Type>();
 

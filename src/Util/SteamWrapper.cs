@@ -326,7 +326,7 @@ namespace Util
         private void onScoreUploaded(LeaderboardScoreUploaded_t callbackInfo, bool IOFailure)
         {
             LeaderboardScoreUpdate request = ListUtil.Shift(pendingScoreUploads_);
-            request.callback_(true);
+            request.callback_(!IOFailure && callbackInfo.m_bSuccess != 0);
 
             // Same rule as the entry downloads: the next upload starts only if one is still
             // queued.
@@ -347,11 +347,11 @@ namespace Util
         public void addAchievementStatsListener(Action<bool, bool> listener)
         {
             // A listener added after the stats have already arrived is called at once with (true,
-            // true). It also stays registered for later dispatches.
+            // false). It also stays registered for later dispatches.
             achievementListeners_.addEventListener(listener);
             if (hasAchievementStats_)
             {
-                listener(true, true);
+                listener(true, false);
             }
         }
 
@@ -422,11 +422,15 @@ namespace Util
         }
 
         /// <summary>
-        /// Unimplemented as of yet
+        /// Resets the user's stats on Steam, and locks every achievement when includingAchievements is set.
         /// </summary>
         /// <param name="includingAchievements"></param>
         public void resetAllStats(bool includingAchievements)
         {
+            if (isInitialized() && hasAchievementStats())
+            {
+                SteamUserStats.ResetAllStats(includingAchievements);
+            }
         }
 
         public bool canUseCloud()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Audio;
 using Gfx;
 using Ui;
 using Glitch;
@@ -12,7 +11,6 @@ using GameUtil;
 using Sound;
 using Music;
 using Scene;
-using EU = Glitch.EngineUtil;
 
 namespace Game.Core {
     public class MenuState : EngineState {

@@ -4,8 +4,7 @@ using Gfx;
 using Glitch;
 using Scene;
 using GameUtil;
-using EU = Glitch.EngineUtil;
-using Cam = Gfx.Camera;
+using Cam = Scene.Camera;
 using Sound;
 using Music;
 

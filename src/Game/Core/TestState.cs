@@ -1,6 +1,4 @@
 using UnityEngine;
-using Audio;
-using BitSet;
 using GameUtil;
 using Music;
 using Glitch;

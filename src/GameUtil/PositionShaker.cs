@@ -1,0 +1,65 @@
+/*
+ * Shakes a position around a base point. shake(magnitude) starts a shake of shakeTime seconds that
+ * swings shakeCount half-waves along a random direction, its amplitude falling from magnitude to 0
+ * over the shake, so the position comes back to rest on the base point when the shake ends.
+ * moveTo changes the base point without disturbing a running shake.
+ */
+using UnityEngine;
+
+using Rand;
+using Util;
+
+namespace GameUtil {
+  public class PositionShaker : IFinishable {
+    Vector2 basePos_;
+    Vector2 offset_;
+    Vector2 dir_;
+    float magnitude_;
+    float shakeTime_;
+    int shakeCount_;
+    float time_;
+
+    public PositionShaker(Vector2 basePos, float shakeTime, int shakeCount) {
+      basePos_ = basePos;
+      shakeTime_ = shakeTime;
+      shakeCount_ = shakeCount;
+      time_ = shakeTime;
+    }
+
+    public void shake(float magnitude) {
+      float angle = RandomMgr.Instance_.randFloat(0f, 360f) * Mathf.Deg2Rad;
+      dir_ = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
+      magnitude_ = magnitude;
+      time_ = 0f;
+    }
+
+    public void update(float elapsedTime) {
+      time_ = Mathf.Min(time_ + elapsedTime, shakeTime_);
+      float ratio = shakeTime_ > 0f ? time_ / shakeTime_ : 1f;
+      offset_ = dir_ * (magnitude_ * (1f - ratio) * Mathf.Sin(Mathf.PI * shakeCount_ * ratio));
+    }
+
+    public Vector2 getPosition() {
+      return basePos_ + offset_;
+    }
+
+    public Vector2 getOffset() {
+      return offset_;
+    }
+
+    public void moveTo(Vector2 pos) {
+      basePos_ = pos;
+    }
+
+    public bool isFinished() {
+      return time_ >= shakeTime_;
+    }
+
+    // A shake dies down by itself within shakeTime, so finishing lets it run out.
+    public void finish() {
+    }
+
+    public void free() {
+    }
+  }
+}

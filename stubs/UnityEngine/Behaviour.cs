@@ -1,0 +1,8 @@
+// Part of the Unity stand-in: a component that can be enabled and disabled.
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+}

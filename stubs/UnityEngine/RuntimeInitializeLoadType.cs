@@ -1,0 +1,12 @@
+// Part of the Unity stand-in: when a RuntimeInitializeOnLoadMethod would run.
+namespace UnityEngine
+{
+    public enum RuntimeInitializeLoadType
+    {
+        AfterSceneLoad = 0,
+        BeforeSceneLoad = 1,
+        AfterAssembliesLoaded = 2,
+        BeforeSplashScreen = 3,
+        SubsystemRegistration = 4
+    }
+}

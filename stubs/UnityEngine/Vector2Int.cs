@@ -1,0 +1,28 @@
+// Part of the Unity stand-in: an integer 2D vector.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Vector2Int : IEquatable<Vector2Int>
+    {
+        public int x;
+        public int y;
+
+        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+
+        public static implicit operator Vector2(Vector2Int v) { return new Vector2(v.x, v.y); }
+
+        public static bool operator ==(Vector2Int a, Vector2Int b) { return a.x == b.x && a.y == b.y; }
+        public static bool operator !=(Vector2Int a, Vector2Int b) { return !(a == b); }
+
+        public bool Equals(Vector2Int other) { return x == other.x && y == other.y; }
+        public override bool Equals(object other) { return other is Vector2Int && Equals((Vector2Int)other); }
+        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+
+        public override string ToString()
+        {
+            return "(" + x.ToString(CultureInfo.InvariantCulture) + ", " + y.ToString(CultureInfo.InvariantCulture) + ")";
+        }
+    }
+}

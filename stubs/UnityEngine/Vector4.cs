@@ -1,0 +1,36 @@
+// Part of the Unity stand-in: a 4D vector.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Vector4 : IEquatable<Vector4>
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+        public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
+
+        // Unity: equal when the squared length of the difference is below 1e-10.
+        public static bool operator ==(Vector4 a, Vector4 b)
+        {
+            Vector4 d = a - b;
+            return d.x * d.x + d.y * d.y + d.z * d.z + d.w * d.w < 9.99999944E-11f;
+        }
+        public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
+
+        public bool Equals(Vector4 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
+        public override bool Equals(object other) { return other is Vector4 && Equals((Vector4)other); }
+        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+
+        public override string ToString()
+        {
+            CultureInfo c = CultureInfo.InvariantCulture;
+            return "(" + x.ToString("F2", c) + ", " + y.ToString("F2", c) + ", " + z.ToString("F2", c) + ", " + w.ToString("F2", c) + ")";
+        }
+    }
+}
