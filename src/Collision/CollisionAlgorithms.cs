@@ -456,8 +456,8 @@ namespace Collision
             {
                 return false;
             }
-            DIST.x = rhs.pos_.x - lhs.p1_.x;
-            DIST.y = rhs.pos_.y - lhs.p1_.y;
+            DIST.x = rhs.pos_.x - lhs.p1_.x - lhs.pos_.x;
+            DIST.y = rhs.pos_.y - lhs.p1_.y - lhs.pos_.y;
             proj = Vector2Util.Dot(DIST, lhs.dir_);
             return proj > 0 && proj < lhs.length_;
         }

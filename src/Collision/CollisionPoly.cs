@@ -434,14 +434,14 @@ namespace Collision {
 			int n = points_.Count;
 			int i;
 			for (i = 0; i < n; ++i) {
-				distSquared = (points_[i] - pos).sqrMagnitude;
+				distSquared = (points_[i] + pos_ - pos).sqrMagnitude;
 				if (distSquared < minDistSquared) {
 					minDistSquared = distSquared;
 					minIndex = i;
 				}
 			}
 
-            Vector2 v = points_[minIndex] - pos;
+            Vector2 v = points_[minIndex] + pos_ - pos;
             v.Normalize();
             return v;
 		}

@@ -8,7 +8,7 @@ namespace Collision {
 	 */
 	public class CollisionPolyConcave : CollisionShapeAssembly {
 
-		List<Vector2> points_ = new List<Vector2>();
+		protected List<Vector2> points_ = new List<Vector2>();
 
 		public static List<Loading.Loadable> GetLoadableParams() {
 			List<Loading.Loadable> _params = new List<Loading.Loadable>();

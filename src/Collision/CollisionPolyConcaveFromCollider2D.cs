@@ -79,6 +79,13 @@ namespace Collision {
 			
 			
 			base.reset(shapes);
+
+			// The outline is the paths' points, relative to the centre
+			foreach (CollisionShape shape in shapes_) {
+				foreach (Vector2 pt in shape.getRelativeOutlinePoints()) {
+					points_.Add(pt + shape.pos_ - pos_);
+				}
+			}
 		}
 		
 		override public System.Object Clone() {

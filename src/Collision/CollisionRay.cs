@@ -189,7 +189,7 @@ namespace Collision {
                 minY = p2_.y;
                 maxY = p1_.y;
             }
-            return new Math.AABBox(minX, maxX, minY, maxY);
+            return new Math.AABBox(pos_.x + minX, pos_.x + maxX, pos_.y + minY, pos_.y + maxY);
         }
 
         public override float computeMomentOfInertia() {

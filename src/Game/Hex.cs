@@ -279,6 +279,7 @@ namespace Game
 			o.gfxs_ = this.gfxs_;
 			o.tags_ = this.tags_;
 			o.spawnQty_ = this.spawnQty_;
+			o.isLarge_ = this.isLarge_;
 		}
 
 		public string getName()

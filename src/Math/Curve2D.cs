@@ -354,8 +354,9 @@ namespace Math {
         }
         /// <summary>
         /// Runs a coarse chord walk like getNormalizedValue to find the sample where the running
-        /// distance passes t times the length. It then walks a second set of precision steps from
-        /// that parameter and returns the tangent at the step just before the distance is passed.
+        /// distance passes t times the length. It then walks a second set of precision steps across
+        /// the step before that sample and returns the tangent at the step just before the distance
+        /// is passed.
         /// </summary>
         public virtual Vector2 getNormalizedTangent(float t, uint precision) {
             float length = getApproxLength(precision);
@@ -378,9 +379,10 @@ namespace Math {
                 ++currentT;
             }
 
-            currentT /= precision;
-            // Calculate Current Time Interval Smallest Divisions
-            currentTInterval = (MathUtil.Max(currentT + 1, precision) - currentT) / precision;
+            // The fine walk starts at lastPoint, the sample before the one that passed goalPos
+            currentT = (currentT - 1) / precision;
+            // Calculate Current Time Interval Smallest Divisions: one sample step in precision parts
+            currentTInterval = 1.0f / precision / precision;
 
             for (uint i = 1; i <= precision; ++i) {
                 Vector2 currentPoint = getValue(currentT + (i * currentTInterval));

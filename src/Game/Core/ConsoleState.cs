@@ -46,6 +46,7 @@ namespace Game.Core {
         }
 
         private bool onCycleConsole(InputAction action, InputState state) {
+            UnityEngine.Debug.Log("DBG cycle");
             close_ = true;
             return false;
         }
@@ -71,7 +72,7 @@ namespace Game.Core {
             Util.SteamWrapper.Instance_.update(elapsedTime);
             SceneMgr.Instance_.update(elapsedTime);
 
-            if(close_) {
+            if(close_) { UnityEngine.Debug.Log("DBG close");
                 Engine.Instance_.popState();
             }
         }
