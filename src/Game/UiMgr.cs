@@ -217,12 +217,15 @@ public class UiMgr : LoadableDataObject, Util.IFreeable {
         InputMgr.Instance_.addInteractiveObject(endGameClick_);
     }
 
-    public void showLose(Vector2 winningPos) {
+    //winningPos is null when the map has no secret hex to mark
+    public void showLose(Vector2? winningPos) {
         Timeline losingTimeline = new Timeline();
-        winningIndicatorGfxObj_ = new GraphicSceneObject(WinningPosIndicatorGfx_, winningPos, Scene.SceneType.DEFAULT, ZGroup.OVERLAY);
-        SceneMgr.Instance_.addSceneObject(winningIndicatorGfxObj_);
-        winningIndicatorGfxObj_.applyFx<Limbo.IFadeable>(FADE_IN_FX);
-        winningIndicatorGfxObj_.applyFx<IScalableUniform>(SCALE_DOWN_FX);
+        if(winningPos.HasValue) {
+            winningIndicatorGfxObj_ = new GraphicSceneObject(WinningPosIndicatorGfx_, winningPos.Value, Scene.SceneType.DEFAULT, ZGroup.OVERLAY);
+            SceneMgr.Instance_.addSceneObject(winningIndicatorGfxObj_);
+            winningIndicatorGfxObj_.applyFx<Limbo.IFadeable>(FADE_IN_FX);
+            winningIndicatorGfxObj_.applyFx<IScalableUniform>(SCALE_DOWN_FX);
+        }
         losingTimeline.addWait(2.5f);
         losingTimeline.addCallback(() => {
             endGameGfxObj_ = new GraphicSceneObject(LoseGfx_, ViewportType.OVERLAY.getDims().center_, Scene.SceneType.OVERLAY, ZGroup.OVERLAY);
@@ -243,14 +246,13 @@ public class UiMgr : LoadableDataObject, Util.IFreeable {
         Core.PlayState.Instance_.signalReturnToMenu();
     }
 
-    //returns true if this function call killed a life
+    //returns true while a life is left after this call
     public bool loseALife() {
         if(lives_.Count > 0) {
             LifeShaker shaker = new LifeShaker(ListUtil.Shift<GraphicSceneObject>(lives_), livesUsed_);
             Core.GameMgr.Instance_.getLimboMgr().sendFinishable(shaker);
-            return true;
         }
-        return false;
+        return lives_.Count > 0;
     }
 
     public void update(float elapsedTime) {
@@ -322,6 +324,7 @@ public class UiMgr : LoadableDataObject, Util.IFreeable {
                                                                    FunctionUtil.Bind<System.Tuple<ConstraintData, LandmarkTag>>(OnTaleHover, con),
                                                                    FunctionUtil.Bind<System.Tuple<ConstraintData, LandmarkTag>>(OnTaleHoverOut, con),
                                                                    null, null, null, null);
+            talesInterObjs_.Add(taleInterObj);
 
             taleIntroAnimation_.addCallback(() => {
                 taleObj.applyFx<Limbo.IFadeable>(FADE_IN_FX);

@@ -245,8 +245,9 @@ namespace GameUtil
             history_.Unshift(text);
             wasCommand_.Unshift(wasCommand);
 
-            // Always scroll back to the line that was just inputted
+            // Always scroll back to the line that was just inputted, and recall from it
             historyIndex_ = 0;
+            retryIndex_ = -1;
 
             // Remove excess history
             while (history_.Count > historyCapacity_)

@@ -606,8 +606,7 @@ public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
 
       // Scale children's children as well.
       if (child.children_.Count > 0) {
-        // Doesn't matter what we use the multiplier for, uniform.
-        child.applyScaleToChildren(scaleXMult, scaleXMult);
+        child.applyScaleToChildren(scaleXMult, scaleYMult);
       }
     }
   }

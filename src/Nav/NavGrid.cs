@@ -170,11 +170,11 @@ namespace Nav {
                 cells_[i].pathInfos_.Add(new NavGridCellPathInfo());
             }
             for (NavGridPath path = paths_.next_; !ReferenceEquals(path, paths_); path = path.next_) {
-                path.addGoal(index);
+                path.addGoal(goalObject.layer_);
             }
             int listenerCount = goalListeners_.Count;
             for (int i2 = 0; i2 < listenerCount; i2++) {
-                goalListeners_[i2].onGoalAdded(index);
+                goalListeners_[i2].onGoalAdded(goalObject.layer_);
             }
             updatePaths();
             return goalObject;
@@ -441,7 +441,7 @@ namespace Nav {
                     }
                 }
             }
-            TempObstacles_.Clear();
+            TempObstacles_.ClearAndFree();
             return blocked;
         }
 

@@ -18,7 +18,7 @@ namespace Nav {
 			precedable_ = precedable;
 			grid_ = gridRef;
 
-			grid_.dims_.clampPos(ref pos_);
+			grid_.clampingDims_.clampPos(ref pos_);
 			cell_ = grid_.getCell(pos_);
 			pos_ = cell_.getPosition();//cleanse the cell position in case it wasnt the one i produced
 		}
@@ -26,7 +26,7 @@ namespace Nav {
 		//IMoveable
 		public void move(Vector2 dist){
 			pos_ += dist;
-			grid_.dims_.clampPos(ref pos_);
+			grid_.clampingDims_.clampPos(ref pos_);
 			cell_ = grid_.getCell(pos_);
 			pos_ = cell_.getPosition();//cleanse the cell position in case it wasnt the one i produced
 			grid_.dirty ();
@@ -34,7 +34,7 @@ namespace Nav {
 		
 		public void moveTo(Vector2 pos){
 			pos_ = pos;
-			grid_.dims_.clampPos(ref pos_);
+			grid_.clampingDims_.clampPos(ref pos_);
 			cell_ = grid_.getCell(pos_);
 			pos_ = cell_.getPosition();//cleanse the cell position in case it wasnt the one i produced
 			grid_.dirty ();

@@ -52,9 +52,9 @@ namespace Scene {
         public override string ToString() {
             return
                 this.stamp_.ToString() + 
-                Util.LogUtil.LOG_INNER_DIVIDER +
+                Util.LogUtil.LOG_INNER_DIVIDER[0] +
                 this.width_ +
-                Util.LogUtil.LOG_INNER_DIVIDER +
+                Util.LogUtil.LOG_INNER_DIVIDER[0] +
                 this.height_;
         }
 

@@ -17,6 +17,8 @@ namespace Player {
 		private static readonly HashSet<MonoBehaviour> started_ = new HashSet<MonoBehaviour>();
 		private static readonly Dictionary<(Type, string), MethodInfo> methods_ = new Dictionary<(Type, string), MethodInfo>();
 		private static readonly List<UnityEngine.Event> events_ = new List<UnityEngine.Event>();
+		// Input for the next frame, fed after BeginFrame has cleared the last frame's edges.
+		private static readonly List<Action> input_ = new List<Action>();
 		private static Vector2 mouse_ = new Vector2(960, 540);
 
 		public static int Main(string[] args) {
@@ -62,10 +64,10 @@ namespace Player {
 					break;
 				case "click":
 					setMouse(nums);
-					StandInHost.SetMouseButton(0, true);
+					input_.Add(() => StandInHost.SetMouseButton(0, true));
 					addEvent(EventType.MouseDown, KeyCode.None, '\0');
 					runFrames(1);
-					StandInHost.SetMouseButton(0, false);
+					input_.Add(() => StandInHost.SetMouseButton(0, false));
 					addEvent(EventType.MouseUp, KeyCode.None, '\0');
 					runFrames(2);
 					break;
@@ -74,7 +76,7 @@ namespace Player {
 					break;
 				case "type":
 					foreach(char c in arg) {
-						StandInHost.AddInputString(c.ToString());
+						input_.Add(() => StandInHost.AddInputString(c.ToString()));
 						addEvent(EventType.KeyDown, KeyCode.None, c);
 						runFrames(1);
 					}
@@ -82,7 +84,7 @@ namespace Player {
 					break;
 				case "scroll":
 					float dy = float.Parse(arg, CultureInfo.InvariantCulture);
-					StandInHost.SetScroll(dy);
+					input_.Add(() => StandInHost.SetScroll(dy));
 					UnityEngine.Event wheel = addEvent(EventType.ScrollWheel, KeyCode.None, '\0');
 					wheel.delta = new Vector2(0f, -dy);
 					runFrames(2);
@@ -111,22 +113,35 @@ namespace Player {
 			StandInHost.SetMousePosition(mouse_.x, mouse_.y);
 		}
 
-		// "key LeftControl+V" holds the keys before the last one while the last is pressed.
+		// "key LeftControl+V" holds the keys before the last one a frame before the last is pressed, and lets them go
+		// a frame after it, as a person does.
 		private static void pressKeys(string arg) {
 			List<KeyCode> keys = new List<KeyCode>();
 			foreach(string name in arg.Split('+')) {
 				keys.Add((KeyCode)Enum.Parse(typeof(KeyCode), name.Trim(), true));
 			}
-			foreach(KeyCode key in keys) {
-				StandInHost.SetKey(key, true);
-				addEvent(EventType.KeyDown, key, '\0');
+			KeyCode last = keys[keys.Count - 1];
+			keys.RemoveAt(keys.Count - 1);
+			if(keys.Count > 0) {
+				setKeys(keys, true);
+				runFrames(1);
+			}
+			setKeys(new List<KeyCode> { last }, true);
+			runFrames(1);
+			setKeys(new List<KeyCode> { last }, false);
+			runFrames(1);
+			if(keys.Count > 0) {
+				setKeys(keys, false);
+				runFrames(1);
 			}
 			runFrames(1);
-			for(int i = keys.Count - 1; i >= 0; i--) {
-				StandInHost.SetKey(keys[i], false);
-				addEvent(EventType.KeyUp, keys[i], '\0');
+		}
+
+		private static void setKeys(List<KeyCode> keys, bool down) {
+			foreach(KeyCode key in keys) {
+				input_.Add(() => StandInHost.SetKey(key, down));
+				addEvent(down ? EventType.KeyDown : EventType.KeyUp, key, '\0');
 			}
-			runFrames(2);
 		}
 
 		private static UnityEngine.Event addEvent(EventType type, KeyCode key, char character) {
@@ -148,6 +163,10 @@ namespace Player {
 
 		private static void runFrame() {
 			StandInHost.BeginFrame(FRAME_TIME);
+			foreach(Action feed in input_) {
+				feed();
+			}
+			input_.Clear();
 
 			List<MonoBehaviour> behaviours = StandInHost.Behaviours();
 			foreach(MonoBehaviour b in behaviours) {
@@ -200,7 +219,8 @@ namespace Player {
 			return found;
 		}
 
-		// Lists what would be drawn: each active object with a sprite or a text, its screen position and its text.
+		// Lists what would be drawn: each active object with a sprite or a text, its screen position and its text; then
+		// the sounds playing.
 		private static void printScreen() {
 			List<UnityEngine.Camera> cameras = new List<UnityEngine.Camera>();
 			foreach(GameObject go in StandInHost.GameObjects()) {
@@ -218,12 +238,15 @@ namespace Player {
 				SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
 				TMPro.TextMeshPro text = go.GetComponent<TMPro.TextMeshPro>();
 				bool hasSprite = sprite != null && sprite.enabled && sprite.sprite != null;
-				bool hasText = text != null && text.enabled && !string.IsNullOrEmpty(text.text);
+				// A text is drawn through its MeshRenderer, which SceneObject.setVisible turns off to hide it.
+				MeshRenderer textRenderer = go.GetComponent<MeshRenderer>();
+				bool hasText = text != null && text.enabled && !string.IsNullOrEmpty(text.text) && (textRenderer == null || textRenderer.enabled);
 				if(!hasSprite && !hasText) {
 					continue;
 				}
 
-				UnityEngine.Camera seenBy = cameras.Find(c => (c.cullingMask & (1 << go.layer)) != 0);
+				// The scene's own camera comes first; the viewports' cameras that the game makes later draw over it.
+				UnityEngine.Camera seenBy = cameras.FindLast(c => (c.cullingMask & (1 << go.layer)) != 0);
 				Vector3 pos = go.transform.position;
 				string where = seenBy != null ? "screen " + format(seenBy.WorldToScreenPoint(pos)) : "world " + format(pos) + " (no camera)";
 				Color color = hasSprite ? sprite.color : text.color;
@@ -235,6 +258,13 @@ namespace Player {
 					line += " text \"" + text.text.Replace("\n", "\\n") + "\"";
 				}
 				System.Console.Out.WriteLine(line);
+			}
+
+			foreach(GameObject go in StandInHost.GameObjects()) {
+				AudioSource source = go.GetComponent<AudioSource>();
+				if(source != null && source.isPlaying && source.clip != null) {
+					System.Console.Out.WriteLine("  audio " + source.clip.name + " volume " + source.volume.ToString("0.00", CultureInfo.InvariantCulture) + (source.loop ? " loop" : ""));
+				}
 			}
 		}
 

@@ -8,9 +8,6 @@ namespace UnityEngine
         Shift = 1,
         Control = 2,
         Alt = 4,
-        Command = 8,
-        Numeric = 16,
-        CapsLock = 32,
-        FunctionKey = 64
+        Command = 8
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         KeyDown = 4,
         KeyUp = 5,
         ScrollWheel = 6,
-        Repaint = 7,
-        Layout = 8
+        Repaint = 7
     }
 }

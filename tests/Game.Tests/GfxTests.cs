@@ -30,6 +30,15 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void NonUniformScaleReachesGrandchildren() {
+			Graphic parent = Square(), child = Square(), grandchild = Square();
+			child.addChild(ref grandchild);
+			parent.addChild(ref child);
+			parent.setScale(2f, 3f);
+			Assert.Equal(new Vector2(2f, 3f), parent.getChildren()[0].getChildren()[0].getScale());
+		}
+
+		[Fact]
 		public void TextIsSetAndMeasuredFromItsAnchor() {
 			Text text = new Text("ab", Fonts.DEFAULT, 20, Color.white, Alignment.LEFT, FontStyles.Normal, 1000f);
 			TextSceneObject obj = new TextSceneObject(ref text, new Vector2(10f, 0f), SceneType.OVERLAY, ZGroup.DEFAULT);

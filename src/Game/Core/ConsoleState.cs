@@ -46,7 +46,6 @@ namespace Game.Core {
         }
 
         private bool onCycleConsole(InputAction action, InputState state) {
-            UnityEngine.Debug.Log("DBG cycle");
             close_ = true;
             return false;
         }
@@ -69,10 +68,11 @@ namespace Game.Core {
         override public void update(float elapsedTime) {
             InputMgr.Instance_.update(elapsedTime);
             console_.update(elapsedTime);
+            foreach(var f in new[]{"bg_","consoleIndentObj_","historyTextObj_"}) { var o = (Scene.SceneObject)typeof(GameUtil.Console).GetField(f, System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.NonPublic).GetValue(console_); UnityEngine.Debug.Log("DBG " + f + " zIndex " + o.getZIndex() + " worldz " + o.gameObjRef_.transform.position.z); }
             Util.SteamWrapper.Instance_.update(elapsedTime);
             SceneMgr.Instance_.update(elapsedTime);
 
-            if(close_) { UnityEngine.Debug.Log("DBG close");
+            if(close_) {
                 Engine.Instance_.popState();
             }
         }
