@@ -163,7 +163,7 @@ namespace GameUtil
                 Alignment.BOTTOM_LEFT, style.textStyle_.fontStyle_, 100f, 100f, worldspace: true, false);
             // History text is a slightly darkened copy of the input color and aligned bottom-left,
             // so the line updateHistory appends last sits on the bottom row, nearest the input.
-            historyTextObj_ = new TextSceneObject(ref t, viewportType.getSceneType(), zGroup, z: inputGroups);
+            historyTextObj_ = new TextSceneObject(ref t, viewportType.getSceneType(), zGroup, z);
 
             // Add to SceneMgr
             Scene.SceneMgr.Instance_.addSceneObject(consoleIndentObj_);

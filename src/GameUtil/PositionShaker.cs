@@ -1,7 +1,8 @@
 /*
  * Shakes a position around a base point. shake(magnitude) starts a shake of shakeTime seconds that
- * swings shakeCount half-waves along a random direction, its amplitude falling from magnitude to 0
- * over the shake, so the position comes back to rest on the base point when the shake ends.
+ * throws the position shakeCount times to alternate sides along a random direction (each throw
+ * held for an equal share of the time, so any frame rate sees it), its amplitude falling from
+ * magnitude to 0 over the shake, so the position comes back to rest on the base point at the end.
  * moveTo changes the base point without disturbing a running shake.
  */
 using UnityEngine;
@@ -36,7 +37,12 @@ namespace GameUtil {
     public void update(float elapsedTime) {
       time_ = Mathf.Min(time_ + elapsedTime, shakeTime_);
       float ratio = shakeTime_ > 0f ? time_ / shakeTime_ : 1f;
-      offset_ = dir_ * (magnitude_ * (1f - ratio) * Mathf.Sin(Mathf.PI * shakeCount_ * ratio));
+      offset_ = dir_ * (magnitude_ * (1f - ratio) * Side(ratio, shakeCount_));
+    }
+
+    // 1 or -1 for the throw that ratio (0..1) of the shake falls in; the first throw is 1.
+    internal static float Side(float ratio, int shakeCount) {
+      return ((int)(ratio * shakeCount)) % 2 == 0 ? 1f : -1f;
     }
 
     public Vector2 getPosition() {

@@ -1,7 +1,7 @@
 /*
  * Shakes an orientation (degrees) around a base angle: shake(magnitude) starts a shake of
- * shakeTime seconds that swings shakeCount half-waves to alternate sides, its amplitude falling
- * from magnitude to 0, so the orientation comes back to the base angle when the shake ends.
+ * shakeTime seconds that turns shakeCount times to alternate sides (PositionShaker.Side), its
+ * amplitude falling from magnitude to 0, so the orientation is back at the base angle at the end.
  */
 using UnityEngine;
 
@@ -29,7 +29,7 @@ namespace GameUtil {
     public void update(float elapsedTime) {
       time_ = Mathf.Min(time_ + elapsedTime, shakeTime_);
       float ratio = shakeTime_ > 0f ? time_ / shakeTime_ : 1f;
-      offset_ = magnitude_ * (1f - ratio) * Mathf.Sin(Mathf.PI * shakeCount_ * ratio);
+      offset_ = magnitude_ * (1f - ratio) * PositionShaker.Side(ratio, shakeCount_);
     }
 
     public float getOrientation() {

@@ -33,11 +33,12 @@ namespace Game.Tests {
 			type.GetMethod("ExpPlayModeResetStatics", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 		}
 
-		public static void Send(EventType type, KeyCode key = KeyCode.None, char character = '\0') {
+		public static void Send(EventType type, KeyCode key = KeyCode.None, char character = '\0', float scroll = 0f) {
 			UnityEngine.Event e = new UnityEngine.Event();
 			e.type = type;
 			e.keyCode = key;
 			e.character = character;
+			e.delta = new Vector2(0f, scroll);
 			UnityEngine.Event.current = e;
 			object listenerObj = typeof(InputMgr).GetField("listenerGameObj_", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(InputMgr.Instance_);
 			foreach(MonoBehaviour b in StandInHost.Behaviours()) {
@@ -149,6 +150,7 @@ namespace Game.Tests {
 			InputHost.Type("hi");
 			InputHost.Tap(KeyCode.Return);
 			InputHost.MoveTo(40f, 50f);
+			InputHost.Send(EventType.ScrollWheel, scroll: -1.5f);
 			InputHost.Frames(2);
 			StringBuilder log = new StringBuilder();
 			InputMgr.Instance_.exportInputLog(log);
@@ -158,7 +160,8 @@ namespace Game.Tests {
 			Listen(replayed);
 			InputHost.Frames(7);
 
-			Assert.Contains("enter", recorded);
+			Assert.Equal(new[] { "h", "i", "enter" }, recorded.GetRange(0, 3));
+			Assert.Equal("wheel -1.5", recorded[recorded.Count - 1]);
 			Assert.Equal(recorded, replayed);
 		}
 
@@ -166,6 +169,7 @@ namespace Game.Tests {
 			InputMgr.Instance_.addKeyboardListener(InputGroup.DEFAULT, c => { log.Add(c.ToString()); return true; });
 			InputMgr.Instance_.addInputActionListener(InputAction.ENTER, InputState.PRESSED, InputGroup.DEFAULT, (a, s) => { log.Add("enter"); return true; });
 			InputMgr.Instance_.addMouseMoveListener(InputGroup.DEFAULT, pos => { log.Add(pos.ToString()); return true; });
+			InputMgr.Instance_.addMouseWheelListener(InputGroup.DEFAULT, delta => { log.Add("wheel " + delta.y); return true; });
 		}
 	}
 }

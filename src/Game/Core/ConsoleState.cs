@@ -68,7 +68,6 @@ namespace Game.Core {
         override public void update(float elapsedTime) {
             InputMgr.Instance_.update(elapsedTime);
             console_.update(elapsedTime);
-            foreach(var f in new[]{"bg_","consoleIndentObj_","historyTextObj_"}) { var o = (Scene.SceneObject)typeof(GameUtil.Console).GetField(f, System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.NonPublic).GetValue(console_); UnityEngine.Debug.Log("DBG " + f + " zIndex " + o.getZIndex() + " worldz " + o.gameObjRef_.transform.position.z); }
             Util.SteamWrapper.Instance_.update(elapsedTime);
             SceneMgr.Instance_.update(elapsedTime);
 
