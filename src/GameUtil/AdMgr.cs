@@ -33,7 +33,6 @@ namespace GameUtil
         private bool adSupported_;
         private float timeToAd_;
         private float adInterval_;
-        private AdResult lastResult_;
 
         private AdMgr() { }
 
@@ -53,7 +52,7 @@ namespace GameUtil
             timeToAd_ -= elapsedTime;
             if (timeToAd_ <= 0f)
             {
-                lastResult_ = showAd(AdType.COMMERCIAL);
+                showAd(AdType.COMMERCIAL);
                 timeToAd_ = adInterval_;
             }
         }

@@ -219,7 +219,7 @@ namespace Player {
 			return found;
 		}
 
-		// Lists what would be drawn: each active object with a sprite or a text, its screen position and its text; then
+		// Lists what would be drawn: each active, not fully transparent object with a sprite or a text, its screen position, scale, alpha and text; then
 		// the sounds playing.
 		private static void printScreen() {
 			List<UnityEngine.Camera> cameras = new List<UnityEngine.Camera>();
@@ -250,7 +250,17 @@ namespace Player {
 				Vector3 pos = go.transform.position;
 				string where = seenBy != null ? "screen " + format(seenBy.WorldToScreenPoint(pos)) : "world " + format(pos) + " (no camera)";
 				Color color = hasSprite ? sprite.color : text.color;
+				if(color.a <= 0f) {
+					continue;
+				}
 				string line = "  " + go.name + (hasSprite ? " [sprite " + sprite.sprite.name + "]" : "") + " at " + where;
+				float scale = 1f;
+				for(Transform t = go.transform; t != null; t = t.parent) {
+					scale *= t.localScale.x;
+				}
+				if(System.Math.Abs(scale - 1f) > 0.005f) {
+					line += " scale " + scale.ToString("0.00", CultureInfo.InvariantCulture);
+				}
 				if(color.a < 1f) {
 					line += " alpha " + color.a.ToString("0.00", CultureInfo.InvariantCulture);
 				}

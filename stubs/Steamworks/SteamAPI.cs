@@ -19,7 +19,7 @@ namespace Steamworks
             return true;
         }
 
-        public static bool IsInitialized()
+        internal static bool IsInitialized()
         {
             return Initialized_;
         }

@@ -96,7 +96,6 @@ namespace Steamworks
     public struct UserAchievementStored_t
     {
         public ulong m_nGameID;
-        public string m_rgchAchievementName;
     }
 
     public struct LeaderboardFindResult_t
@@ -107,7 +106,6 @@ namespace Steamworks
 
     public struct LeaderboardScoresDownloaded_t
     {
-        public SteamLeaderboard_t m_hSteamLeaderboard;
         public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
         public int m_cEntryCount;
     }
@@ -115,7 +113,5 @@ namespace Steamworks
     public struct LeaderboardScoreUploaded_t
     {
         public byte m_bSuccess;
-        public SteamLeaderboard_t m_hSteamLeaderboard;
-        public int m_nScore;
     }
 }

@@ -24,14 +24,10 @@ namespace Steamworks
             return SteamStandIn.Achieved_.TryGetValue(name, out achieved);
         }
 
-        /// <summary>"name" gives the API name and "desc" an empty text: the stand-in has no display texts.</summary>
+        /// <summary>Empty: the stand-in's achievements have no display texts.</summary>
         public static string GetAchievementDisplayAttribute(string name, string key)
         {
-            if (!SteamStandIn.Achieved_.ContainsKey(name))
-            {
-                return "";
-            }
-            return key == "name" ? name : "";
+            return "";
         }
 
         public static string GetAchievementName(uint index)
@@ -60,7 +56,7 @@ namespace Steamworks
             SteamAPI.QueueCallback(new UserStatsStored_t { m_nGameID = SteamStandIn.APP_ID, m_eResult = EResult.k_EResultOK });
             foreach (string name in SteamStandIn.ChangedAchievements_)
             {
-                SteamAPI.QueueCallback(new UserAchievementStored_t { m_nGameID = SteamStandIn.APP_ID, m_rgchAchievementName = name });
+                SteamAPI.QueueCallback(new UserAchievementStored_t { m_nGameID = SteamStandIn.APP_ID });
             }
             SteamStandIn.ChangedAchievements_.Clear();
             return true;
@@ -109,7 +105,7 @@ namespace Steamworks
             }
             SteamLeaderboardEntries_t entriesHandle = new SteamLeaderboardEntries_t(SteamStandIn.NextDownload_++);
             SteamStandIn.Downloads_[entriesHandle.m_SteamLeaderboardEntries] = entries;
-            return SteamAPI.QueueResult(new LeaderboardScoresDownloaded_t { m_hSteamLeaderboard = board, m_hSteamLeaderboardEntries = entriesHandle, m_cEntryCount = entries.Count });
+            return SteamAPI.QueueResult(new LeaderboardScoresDownloaded_t { m_hSteamLeaderboardEntries = entriesHandle, m_cEntryCount = entries.Count });
         }
 
         public static bool GetDownloadedLeaderboardEntry(SteamLeaderboardEntries_t entries, int index, out LeaderboardEntry_t entry, int[] details, int detailsMax)
@@ -138,7 +134,7 @@ namespace Steamworks
                     scores[SteamStandIn.LOCAL_USER] = score;
                 }
             }
-            return SteamAPI.QueueResult(new LeaderboardScoreUploaded_t { m_bSuccess = (byte)(success ? 1 : 0), m_hSteamLeaderboard = board, m_nScore = score });
+            return SteamAPI.QueueResult(new LeaderboardScoreUploaded_t { m_bSuccess = (byte)(success ? 1 : 0) });
         }
     }
 }

@@ -68,7 +68,6 @@ namespace Game.Core {
         override public void update(float elapsedTime) {
             InputMgr.Instance_.update(elapsedTime);
             console_.update(elapsedTime);
-            Util.SteamWrapper.Instance_.update(elapsedTime);
             SceneMgr.Instance_.update(elapsedTime);
 
             if(close_) {
