@@ -1,16 +1,12 @@
 /*
- * A UI transition that fades over a time along an ease curve.
+ * A UI transition that fades over a time along an ease curve. Nothing plays a transition yet, so
+ * it keeps neither.
  */
 using Math;
 
 namespace Ui {
   public class StyleTransitionFade : StyleTransition {
-    public readonly IEase ease_;
-    public readonly float time_;
-
     public StyleTransitionFade(IEase ease, float time) {
-      ease_ = ease;
-      time_ = time;
     }
   }
 }

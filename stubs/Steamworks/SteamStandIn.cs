@@ -1,7 +1,7 @@
 /*
  * The in-memory state behind the Steamworks stand-in: the app's achievements, leaderboards and cloud
- * files for the one local user, the overlay flag and whether the network is up. The player and the
- * tests set the overlay, the network and the boards that exist through the public statics here.
+ * files for the one local user, and whether the network is up. The player and the tests open and
+ * close the overlay, take the network down and make boards exist through the public statics here.
  */
 using System.Collections.Generic;
 

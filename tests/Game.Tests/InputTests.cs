@@ -1,3 +1,4 @@
+// Tests of input: action listeners by group, key repeat, hover and click through the InteractionSystem, and replay of a recorded input log.
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text;

@@ -1,3 +1,4 @@
+// Tests of the hex-map game: each clue kind on a small grid, the secret-hex search, and a win and a loss by clicking hexes.
 using System.Collections.Generic;
 using System.Reflection;
 using Game.Core;

@@ -1,3 +1,4 @@
+// Tests of text editing in a focused TextField: typing, erasing, Shift selection and Ctrl copy, cut and paste.
 using Gfx;
 using Input;
 using Scene;

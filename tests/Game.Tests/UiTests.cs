@@ -1,3 +1,4 @@
+// Tests of the UI pieces: a Button's faces and callbacks, a ButtonCycle, and the row and column layouts.
 using System.Collections.Generic;
 using System.Reflection;
 using Gfx;
