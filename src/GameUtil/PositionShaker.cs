@@ -36,13 +36,14 @@ namespace GameUtil {
 
     public void update(float elapsedTime) {
       time_ = Mathf.Min(time_ + elapsedTime, shakeTime_);
-      float ratio = shakeTime_ > 0f ? time_ / shakeTime_ : 1f;
-      offset_ = dir_ * (magnitude_ * (1f - ratio) * Side(ratio, shakeCount_));
+      offset_ = dir_ * (magnitude_ * Amplitude(time_, shakeTime_, shakeCount_));
     }
 
-    // 1 or -1 for the throw that ratio (0..1) of the shake falls in; the first throw is 1.
-    internal static float Side(float ratio, int shakeCount) {
-      return ((int)(ratio * shakeCount)) % 2 == 0 ? 1f : -1f;
+    // The share of the magnitude at time of a shake: 1 - time/shakeTime, positive in the first
+    // throw and changing side with each of the shakeCount throws.
+    internal static float Amplitude(float time, float shakeTime, int shakeCount) {
+      float ratio = shakeTime > 0f ? time / shakeTime : 1f;
+      return (1f - ratio) * (((int)(ratio * shakeCount)) % 2 == 0 ? 1f : -1f);
     }
 
     public Vector2 getPosition() {

@@ -1,6 +1,6 @@
 /*
  * Shakes an orientation (degrees) around a base angle: shake(magnitude) starts a shake of
- * shakeTime seconds that turns shakeCount times to alternate sides (PositionShaker.Side), its
+ * shakeTime seconds that turns shakeCount times to alternate sides (PositionShaker.Amplitude), its
  * amplitude falling from magnitude to 0, so the orientation is back at the base angle at the end.
  */
 using UnityEngine;
@@ -28,8 +28,7 @@ namespace GameUtil {
 
     public void update(float elapsedTime) {
       time_ = Mathf.Min(time_ + elapsedTime, shakeTime_);
-      float ratio = shakeTime_ > 0f ? time_ / shakeTime_ : 1f;
-      offset_ = magnitude_ * (1f - ratio) * PositionShaker.Side(ratio, shakeCount_);
+      offset_ = magnitude_ * PositionShaker.Amplitude(time_, shakeTime_, shakeCount_);
     }
 
     public float getOrientation() {

@@ -29,10 +29,6 @@ namespace Gfx {
       angle_ = angleDeg;
     }
 
-    public void setScale(float scale) {
-      scale_ = scale;
-    }
-
     // Makes a particle showing graphic (which the particle takes over), living lifeTime seconds
     // of which killTime are spent at full size and alpha.
     internal abstract Particle emit(Graphic graphic, float lifeTime, float killTime);

@@ -124,9 +124,6 @@ namespace Gfx {
       return text_.getScaleUniform();
     }
 
-    public float getOrientation() {
-      return text_.getOrientation();
-    }
     public void setOrientation(float angleDeg) {
       text_.setOrientation(angleDeg);
     }

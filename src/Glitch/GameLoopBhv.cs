@@ -22,12 +22,10 @@ namespace Glitch {
 		}
 
 		void Start() {
-			Application.targetFrameRate = EngineConstants.Instance_.TARGET_FRAMERATE;
-
 			LoadableMgr.Instance_.init(true);
 			InputMgr.Instance_.init();
 			SceneMgr.Instance_.init(false);
-			Util.SteamWrapper.Instance_.init(true);
+			Util.SteamWrapper.Instance_.init(Game.PlatformData.FromPlatform(EngineConstants.Instance_.PLATFORM).integratesSteam_);
 
 			Engine.Instance_.setState(MenuState.Instance_);
 		}

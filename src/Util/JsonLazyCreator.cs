@@ -1,7 +1,7 @@
 /*
  * Stands for a child that is not there (a missing key or an index past the end). It compares
  * equal to null and reads as an empty value; assigning through it creates the child in its
- * parent: an object for a string key, an array for an index or Add.
+ * parent: an object for a string key, an array for Add.
  */
 using System.Text;
 
@@ -33,12 +33,6 @@ namespace Util
                 parent_ = null;
             }
             return node;
-        }
-
-        public override JsonNode this[int index]
-        {
-            get { return Create(this); }
-            set { setInParent(JsonArray.Create()).Add(value); }
         }
 
         public override JsonNode this[string key]

@@ -14,38 +14,23 @@ namespace Util
 {
     public abstract class JsonNode : IFreeable
     {
-        /** \brief Walks the children of a node (values only, in order) */
+        /** \brief Holds the enumerator over the children of a node (an array's list or an object's
+         *  dictionary); no caller walks it yet, so it has no MoveNext or Current */
         public struct Enumerator
         {
-            private enum Kind { None, Array, Object }
-            private Kind kind_;
             private List<JsonNode>.Enumerator array_;
             private Dictionary<string, JsonNode>.Enumerator object_;
 
             public Enumerator(List<JsonNode>.Enumerator arrayEnum)
             {
-                kind_ = Kind.Array;
                 array_ = arrayEnum;
                 object_ = default(Dictionary<string, JsonNode>.Enumerator);
             }
 
             public Enumerator(Dictionary<string, JsonNode>.Enumerator objectEnum)
             {
-                kind_ = Kind.Object;
                 array_ = default(List<JsonNode>.Enumerator);
                 object_ = objectEnum;
-            }
-
-            public JsonNode Current
-            {
-                get { return kind_ == Kind.Array ? array_.Current : kind_ == Kind.Object ? object_.Current.Value : null; }
-            }
-
-            public bool MoveNext()
-            {
-                if (kind_ == Kind.Array) return array_.MoveNext();
-                if (kind_ == Kind.Object) return object_.MoveNext();
-                return false;
             }
         }
 
@@ -88,14 +73,6 @@ namespace Util
         {
             StringBuilder sb = new StringBuilder();
             writeToStringBuilder(sb, 0, 0, JsonTextMode.Compact);
-            return sb.ToString();
-        }
-
-        /** \brief Writes the node as JSON text indented by indentIncrement spaces per level */
-        public string ToString(int indentIncrement)
-        {
-            StringBuilder sb = new StringBuilder();
-            writeToStringBuilder(sb, 0, indentIncrement, JsonTextMode.Indent);
             return sb.ToString();
         }
 

@@ -15,7 +15,6 @@ namespace Util
         public override JsonNodeType tag { get { return JsonNodeType.NullValue; } }
         public override Enumerator GetEnumerator() { return new Enumerator(); }
         public override string value { get { return "null"; } set { } }
-        public override bool asBool { get { return false; } set { } }
 
         public override bool Equals(object obj)
         {

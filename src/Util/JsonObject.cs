@@ -34,21 +34,6 @@ namespace Util
             }
         }
 
-        public override JsonNode this[int index]
-        {
-            get
-            {
-                if (index < 0 || index >= keys_.Count)
-                    return null;
-                return dict_[keys_[index]];
-            }
-            set
-            {
-                if (index >= 0 && index < keys_.Count)
-                    Add(keys_[index], value);
-            }
-        }
-
         public override void Add(string key, JsonNode item)
         {
             if (item == null)
@@ -58,25 +43,6 @@ namespace Util
             if (!dict_.ContainsKey(key))
                 keys_.Add(key);
             dict_[key] = item;
-        }
-
-        public override JsonNode Remove(int index)
-        {
-            if (index < 0 || index >= keys_.Count)
-                return null;
-            string key = keys_[index];
-            JsonNode node = dict_[key];
-            dict_.Remove(key);
-            keys_.RemoveAt(index);
-            return node;
-        }
-
-        public override JsonNode Remove(JsonNode node)
-        {
-            int index = keys_.FindIndex(k => ReferenceEquals(dict_[k], node));
-            if (index >= 0)
-                Remove(index);
-            return node;
         }
 
         public override Enumerator GetEnumerator() { return new Enumerator(dict_.GetEnumerator()); }

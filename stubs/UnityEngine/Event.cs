@@ -11,7 +11,6 @@ namespace UnityEngine
         public int button { get; set; }
         public Vector2 mousePosition { get; set; }
         public Vector2 delta { get; set; }
-        public EventModifiers modifiers { get; set; }
 
         public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
 

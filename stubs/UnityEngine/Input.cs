@@ -10,7 +10,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> held_ = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> down_ = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> up_ = new HashSet<KeyCode>();
-        internal static readonly Dictionary<string, float> axes_ = new Dictionary<string, float>();
         internal static string inputString_ = "";   // text typed this frame (Unity's inputString; no caller reads it)
         internal static float scroll_;              // wheel movement this frame (Unity's mouseScrollDelta.y; no caller reads it)
 
@@ -21,13 +20,8 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return down_.Contains(KeyFromName(name)); }
         public static bool GetKeyUp(string name) { return up_.Contains(KeyFromName(name)); }
 
-        public static float GetAxis(string axisName)
-        {
-            float value;
-            return axes_.TryGetValue(axisName, out value) ? value : 0f;
-        }
-
         // No controllers are connected on this host.
+        public static float GetAxis(string axisName) { return 0f; }
         public static string[] GetJoystickNames() { return new string[0]; }
 
         private static KeyCode KeyFromName(string name)

@@ -3,9 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random rng_ = new System.Random();
-
-        public static void InitState(int seed) { rng_ = new System.Random(seed); }
+        private static readonly System.Random rng_ = new System.Random();
 
         // A float in [min, max], both ends included.
         public static float Range(float min, float max)

@@ -49,8 +49,6 @@ namespace UnityEngine
 
         public static void SetScroll(float dy) { Input.scroll_ = dy; }
 
-        public static void SetAxis(string name, float value) { Input.axes_[name] = value; }
-
         // Whether the game has called Application.Quit.
         public static bool QuitRequested() { return Application.quitRequested_; }
     }

@@ -10,6 +10,5 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { bytes_ = bytes; }
 
         public string text { get { return new UTF8Encoding(false).GetString(bytes_).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return (byte[])bytes_.Clone(); } }
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
         internal Transform GetChild(int index) { return children_[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(children_).GetEnumerator(); }
 
-        internal Vector3 localPosition { get { return localPosition_; } set { localPosition_ = value; } }
-        internal Quaternion localRotation { get { return localRotation_; } set { localRotation_ = value; } }
         public Vector3 localScale { get { return localScale_; } set { localScale_ = value; } }
 
         public Vector3 position

@@ -1,3 +1,4 @@
+// Tests of AchievementMgr: a requirement tree that is met unlocks on Steam, one that is not stays locked, and locking locks all.
 using System.Reflection;
 using GameUtil;
 using Loading;

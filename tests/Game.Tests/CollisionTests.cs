@@ -1,3 +1,4 @@
+// Tests of the collision shapes (collide or not, overlap, placement away from the origin, collider outline) and of CollisionTree.
 using System.Collections.Generic;
 using Collision;
 using UnityEngine;
@@ -50,16 +51,12 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void RayMeetsPointAndBoundsItAwayFromOrigin() {
+		public void ShapesAwayFromTheOriginMeasureFromTheirPosition() {
 			CollisionRay ray = new CollisionRay(new Vector2(10, 0), new Vector2(20, 0));
 			Assert.True(ray.collidesWith(new CollisionPoint(new Vector2(15, 0))));
 			Assert.False(ray.collidesWith(new CollisionPoint(new Vector2(15, 1))));
-			Math.AABBox bounds = new CollisionRay(new Vector2(10, 0), new Vector2(20, 2)).getBounds();
-			Assert.Equal(new Math.AABBox(10, 20, 0, 2), bounds);
-		}
+			Assert.Equal(new Math.AABBox(10, 20, 0, 2), new CollisionRay(new Vector2(10, 0), new Vector2(20, 2)).getBounds());
 
-		[Fact]
-		public void CircleOffAPolygonCornerDoesNotCollide() {
 			// Both edge axes overlap, but the corner (102,102) is 1.03 away from the circle's centre
 			CollisionShape box = new CollisionPoly(new Vector2(101, 101), new Vector2(1, 1));
 			Assert.False(new CollisionCircle(new Vector2(102.95f, 102.4f), 1).collidesWith(box));

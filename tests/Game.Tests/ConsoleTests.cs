@@ -1,3 +1,4 @@
+// Tests of the console: commands run by name or shortcut, Tab completion, and recalling commands with Up and Down.
 using System.Collections.Generic;
 using System.Reflection;
 using Gfx;
@@ -22,24 +23,15 @@ namespace Game.Tests {
 			console_ = new GameUtil.Console(ViewportType.OVERLAY, style, bg, ZGroup.DEFAULT, 0f, InputGroup.DEFAULT);
 		}
 
-		private void Frame() {
-			InputHost.Frames();
-			console_.update(InputHost.FRAME);
-		}
-
+		// The console gives the field its focus back (dropped on Enter) as it updates.
 		private void Tap(KeyCode key) {
-			InputHost.Send(EventType.KeyDown, key);
-			Frame();
-			InputHost.Send(EventType.KeyUp, key);
-			Frame();
+			console_.update(InputHost.FRAME);
+			InputHost.Tap(key);
 		}
 
 		private void Run(string line) {
-			Frame();
-			foreach(char c in line) {
-				InputHost.Send(EventType.KeyDown, KeyCode.None, c);
-				Frame();
-			}
+			console_.update(InputHost.FRAME);
+			InputHost.Type(line);
 			Tap(KeyCode.Return);
 		}
 
@@ -70,9 +62,8 @@ namespace Game.Tests {
 		[Fact]
 		public void TabCyclesThroughCommandsWithTheTypedPrefix() {
 			console_.register("cmdX", () => { });
-			Frame();
-			InputHost.Send(EventType.KeyDown, KeyCode.None, 'c');
-			Frame();
+			console_.update(InputHost.FRAME);
+			InputHost.Type("c");
 
 			Tap(KeyCode.Tab);
 			Assert.Equal("clear", Input());

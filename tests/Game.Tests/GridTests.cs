@@ -1,3 +1,4 @@
+// Tests of the hex grid: neighbours at a distance and in a line, through the cells and through GridHexUtil on coordinates.
 using System.Collections.Generic;
 using System.Linq;
 using Grid;

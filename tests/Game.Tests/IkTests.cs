@@ -1,3 +1,4 @@
+// Tests of CcdSystem: a chain bends towards a target within its joint limits.
 using System.Collections.Generic;
 using Ik;
 using Math;

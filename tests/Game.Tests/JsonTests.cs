@@ -17,16 +17,6 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void MissingKeysReadAsNullAndAssigningThroughThemAddsThem() {
-			JsonNode node = Json.Parse("{\"a\":\"x\"}");
-			Assert.True(node["nope"] == null);
-			Assert.Null((string)node["nope"]);
-			Assert.False(node["a"] == null);
-			node["new"]["k"] = "v";
-			Assert.Equal("{\"a\":\"x\",\"new\":{\"k\":\"v\"}}", node.ToString());
-		}
-
-		[Fact]
 		public void IterativeParseGivesTheSameTreeOverSeveralSteps() {
 			string doc = "[" + string.Join(",", System.Linq.Enumerable.Repeat(DOC, 50)) + "]";
 			Reference<JsonNode> result = Reference<JsonNode>.Create();

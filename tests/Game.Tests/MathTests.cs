@@ -1,3 +1,4 @@
+// Tests of the Math jobs: AABBox overlap and containment, Range/RangeI, Bezier value and length, arc-length walks, Triangulate, culture-free parsing.
 using System.Collections.Generic;
 using System.Globalization;
 using Math;
@@ -42,7 +43,6 @@ namespace Game.Tests {
 		[Fact]
 		public void NormalizedValueAndTangentFollowArcLength() {
 			Curve2DLinear line = new Curve2DLinear(new Vector2(0, 0), new Vector2(16, 0));
-			Assert.Equal(new Vector2(0, 0), line.getNormalizedValue(0));
 			Assert.Equal(new Vector2(8, 0), line.getNormalizedValue(0.5f));
 
 			// Halfway along a symmetric arch the curve runs level

@@ -1,3 +1,4 @@
+// Tests of Mover: it reaches its target.
 using Movement;
 using UnityEngine;
 using Xunit;

@@ -1,3 +1,4 @@
+// Tests of NavGrid: paths around an obstacle that a NavGridPath follows, goals clamped and joined, the walls-off check.
 using System.Collections.Generic;
 using Nav;
 using UnityEngine;

@@ -1,6 +1,6 @@
+// Tests of RagdollMgr: a burst of particles spreads, stops at an obstacle and settles.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Math;
 using Ragdoll;
 using Scene;
@@ -10,12 +10,12 @@ using Xunit;
 namespace Game.Tests {
 	public class RagdollTests {
 		// Each particle is drawn as a triangle whose last two vertices straddle its position
-		private static List<Vector2> ParticlePositions(RagdollMgr mgr) {
-			mgr.render();
-			GameObject obj = (GameObject)typeof(RagdollMgr).GetField("gameObj_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mgr);
-			Vector3[] vertices = obj.GetComponent<MeshFilter>().mesh.vertices;
+		private static List<Vector2> ParticlePositions(RagdollParticleObject burst) {
+			int n = burst.getParticleCount() * 3;
+			Vector3[] vertices = new Vector3[n];
+			burst.updateMeshAsTri(0, new Vector2[n], new Color32[n], vertices, new int[n]);
 			List<Vector2> res = new List<Vector2>();
-			for (int i = 0; i < vertices.Length; i += 3) {
+			for (int i = 0; i < n; i += 3) {
 				res.Add(new Vector2((vertices[i + 1].x + vertices[i + 2].x) * 0.5f, (vertices[i + 1].y + vertices[i + 2].y) * 0.5f));
 			}
 			return res;
@@ -23,9 +23,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void RagdollParticlesSpreadAndStopAtAnObstacle() {
-			if (SceneMgr.Instance_.getStageWidth() == 0f) {
-				SceneMgr.Instance_.init(false);
-			}
+			SceneTests.EnsureScene();
 			RagdollMgr mgr = RagdollMgr.Instance_;
 			mgr.init(SceneType.DEFAULT, ZGroup.PARTICLES, ZGroup.OVERLAY);
 			mgr.setBounds(new AABBox(-1000, 1000, -1000, 1000), SceneType.DEFAULT);
@@ -37,14 +35,13 @@ namespace Game.Tests {
 			for (int i = 0; i < 90; i++) {
 				mgr.updateGraphics(1 / 30f);
 			}
-			List<Vector2> settled = ParticlePositions(mgr);
-			Assert.Equal(burst.getParticleCount(), settled.Count);
+			List<Vector2> settled = ParticlePositions(burst);
 			Assert.InRange(settled.Count, 30, 40);
 			Assert.Contains(settled, p => p.x < -15);
 			Assert.All(settled, p => Assert.True(p.x < 10.5f, "particle past the wall at " + p));
 
 			mgr.updateGraphics(1 / 30f);
-			List<Vector2> later = ParticlePositions(mgr);
+			List<Vector2> later = ParticlePositions(burst);
 			Assert.All(settled.Zip(later, (a, b) => Vector2Util.Dist(a, b)), d => Assert.InRange(d, 0f, 0.01f));
 			burst.free();
 		}

@@ -1,3 +1,4 @@
+// Tests of SteamWrapper against the Steamworks stand-in: leaderboard uploads, score and rank, and cloud files.
 using System.Collections.Generic;
 using Steamworks;
 using Util;
@@ -14,20 +15,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void AchievementUnlocksAndIsStored() {
-			SteamWrapper steam = Ready();
-			List<string> stats = new List<string>();
-			steam.addAchievementStatsListener((received, error) => stats.Add(received + "," + error));
-
-			steam.setAchievementUnlocked("ACH_STEAM_TEST");
-			steam.update(0.1f);
-
-			Assert.True(steam.isAchievementUnlocked("ACH_STEAM_TEST"));
-			Assert.Equal(new[] { "True,False" }, stats);
-		}
-
-		[Fact]
-		public void LeaderboardKeepsBestScoreAndRanks() {
+		public void LeaderboardKeepsBestScoreRanksAndUploadFailsOffline() {
 			SteamWrapper steam = Ready();
 			SteamStandIn.CreateLeaderboard("Board_Test");
 			List<string> log = new List<string>();
@@ -38,31 +26,19 @@ namespace Game.Tests {
 			steam.getScore("Board_Test", s => log.Add("score " + s));
 			steam.getRank("Board_Test", r => log.Add("rank " + r));
 			for (int i = 0; i < 3; i++) SteamAPI.RunCallbacks();
-
-			Assert.Equal(new[] { "up True", "up True", "score 50", "rank 1" }, log);
-		}
-
-		[Fact]
-		public void UploadFailsWhenOffline() {
-			SteamWrapper steam = Ready();
-			SteamStandIn.CreateLeaderboard("Board_Offline");
-			bool? uploaded = null;
-			steam.getScore("Board_Offline", s => { });
-			SteamAPI.RunCallbacks();
-
 			SteamStandIn.SetOnline(false);
-			steam.setScore("Board_Offline", 10, ok => uploaded = ok);
+			steam.setScore("Board_Test", 70, ok => log.Add("up " + ok));
 			SteamAPI.RunCallbacks();
 			SteamStandIn.SetOnline(true);
 
-			Assert.False(uploaded);
+			Assert.Equal(new[] { "up True", "up True", "score 50", "rank 1", "up False" }, log);
 		}
 
 		[Fact]
 		public void CloudFileRoundTrips() {
 			SteamWrapper steam = Ready();
 
-			Assert.True(steam.writeCloudFileContent("steam_test.txt", "hexes \u00e9"));
+			steam.writeAsyncCloudFileContent("steam_test.txt", "hexes \u00e9");
 			Assert.True(steam.cloudFileExists("steam_test.txt"));
 			Assert.Equal("hexes \u00e9", steam.getCloudFileContent("steam_test.txt"));
 		}

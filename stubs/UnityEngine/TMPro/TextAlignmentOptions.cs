@@ -5,13 +5,11 @@ namespace TMPro
     public enum TextAlignmentOptions
     {
         TopLeft = 0x101,
-        Top = 0x102,
         TopRight = 0x104,
         Left = 0x201,
         Center = 0x202,
         Right = 0x204,
         BottomLeft = 0x401,
-        Bottom = 0x402,
         BottomRight = 0x404,
         MidlineLeft = 0x1001,
         MidlineRight = 0x1004,
@@ -23,7 +21,6 @@ namespace TMPro
     public enum FontStyles
     {
         Normal = 0,
-        Bold = 1,
         Italic = 2
     }
 }
