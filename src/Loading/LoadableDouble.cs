@@ -1,3 +1,6 @@
+/*
+ * Editor parameter for a double (like LoadableFloat), saved under P in the invariant culture.
+ */
 using Util;
 using UnityEngine;
 using System;

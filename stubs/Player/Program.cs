@@ -3,7 +3,8 @@
 // OnGUI. Commands come from standard input, one a line:
 //   frames N | move X Y | click X Y | key KEYCODE[+KEYCODE...] | type TEXT | scroll DY | overlay on|off
 //   size W H | screen | quit
-// Positions are screen pixels (origin bottom-left, 1920x1080 unless set with size).
+// Positions are screen pixels (origin bottom-left, 1920x1080 unless set with size). It stops at quit, at the end of
+// the input, or when the game calls Application.Quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,7 +33,7 @@ namespace Player {
 					continue;
 				}
 				System.Console.Out.WriteLine("> " + line);
-				if(!runCommand(line)) {
+				if(!runCommand(line) || StandInHost.QuitRequested()) {
 					break;
 				}
 			}
@@ -76,7 +77,6 @@ namespace Player {
 					break;
 				case "type":
 					foreach(char c in arg) {
-						input_.Add(() => StandInHost.AddInputString(c.ToString()));
 						addEvent(EventType.KeyDown, KeyCode.None, c);
 						runFrames(1);
 					}
@@ -84,7 +84,6 @@ namespace Player {
 					break;
 				case "scroll":
 					float dy = float.Parse(arg, CultureInfo.InvariantCulture);
-					input_.Add(() => StandInHost.SetScroll(dy));
 					UnityEngine.Event wheel = addEvent(EventType.ScrollWheel, KeyCode.None, '\0');
 					wheel.delta = new Vector2(0f, -dy);
 					runFrames(2);

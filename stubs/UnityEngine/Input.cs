@@ -10,8 +10,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> held_ = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> down_ = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> up_ = new HashSet<KeyCode>();
-        internal static string inputString_ = "";   // text typed this frame (Unity's inputString; no caller reads it)
-        internal static float scroll_;              // wheel movement this frame (Unity's mouseScrollDelta.y; no caller reads it)
 
         public static Vector3 mousePosition { get; internal set; }
 

@@ -6,14 +6,12 @@ namespace UnityEngine
 {
     public static class StandInHost
     {
-        // Advances Time and clears last frame's input edges, text and scroll.
+        // Advances Time and clears last frame's input edges.
         public static void BeginFrame(float dt)
         {
             Time.deltaTime = dt;
             Input.down_.Clear();
             Input.up_.Clear();
-            Input.inputString_ = "";
-            Input.scroll_ = 0f;
         }
 
         // Runs the Object.Destroy calls of the frame.
@@ -44,10 +42,6 @@ namespace UnityEngine
             if (down && Input.held_.Add(key)) Input.down_.Add(key);
             if (!down && Input.held_.Remove(key)) Input.up_.Add(key);
         }
-
-        public static void AddInputString(string s) { Input.inputString_ += s; }
-
-        public static void SetScroll(float dy) { Input.scroll_ = dy; }
 
         // Whether the game has called Application.Quit.
         public static bool QuitRequested() { return Application.quitRequested_; }
