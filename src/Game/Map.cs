@@ -148,7 +148,7 @@ namespace Game
         void lose()
         {
             gameEnded_ = true;
-            GameMgr.Instance_.getGame().getUiMgr().showLose(idealUniqueHex_?.getPosition());
+            GameMgr.Instance_.getGame().getUiMgr().showLose(idealUniqueHex_.getPosition());
         }
 
         public void highlightNearCellsAtMousePos()

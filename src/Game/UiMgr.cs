@@ -217,15 +217,12 @@ public class UiMgr : LoadableDataObject, Util.IFreeable {
         InputMgr.Instance_.addInteractiveObject(endGameClick_);
     }
 
-    //winningPos is null when the map has no secret hex to mark
-    public void showLose(Vector2? winningPos) {
+    public void showLose(Vector2 winningPos) {
         Timeline losingTimeline = new Timeline();
-        if(winningPos.HasValue) {
-            winningIndicatorGfxObj_ = new GraphicSceneObject(WinningPosIndicatorGfx_, winningPos.Value, Scene.SceneType.DEFAULT, ZGroup.OVERLAY);
-            SceneMgr.Instance_.addSceneObject(winningIndicatorGfxObj_);
-            winningIndicatorGfxObj_.applyFx<Limbo.IFadeable>(FADE_IN_FX);
-            winningIndicatorGfxObj_.applyFx<IScalableUniform>(SCALE_DOWN_FX);
-        }
+        winningIndicatorGfxObj_ = new GraphicSceneObject(WinningPosIndicatorGfx_, winningPos, Scene.SceneType.DEFAULT, ZGroup.OVERLAY);
+        SceneMgr.Instance_.addSceneObject(winningIndicatorGfxObj_);
+        winningIndicatorGfxObj_.applyFx<Limbo.IFadeable>(FADE_IN_FX);
+        winningIndicatorGfxObj_.applyFx<IScalableUniform>(SCALE_DOWN_FX);
         losingTimeline.addWait(2.5f);
         losingTimeline.addCallback(() => {
             endGameGfxObj_ = new GraphicSceneObject(LoseGfx_, ViewportType.OVERLAY.getDims().center_, Scene.SceneType.OVERLAY, ZGroup.OVERLAY);

@@ -66,10 +66,10 @@ namespace GameUtil
             return Achievements_;
         }
 
-        /// <summary>The second flag tells of an error; the unlocked ones are read once, when the stats arrive.</summary>
-        private void onAchievementStats(bool received, bool error)
+        /// <summary>The first flag tells whether the stats arrived; the unlocked ones are read then.</summary>
+        private void onAchievementStats(bool received, bool alreadyReceived)
         {
-            hasStats_ = received && !error;
+            hasStats_ = received;
             unlocked_.Clear();
             foreach (AchievementRequirement achievement in Achievements_)
             {

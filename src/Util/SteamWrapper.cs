@@ -347,11 +347,11 @@ namespace Util
         public void addAchievementStatsListener(Action<bool, bool> listener)
         {
             // A listener added after the stats have already arrived is called at once with (true,
-            // false). It also stays registered for later dispatches.
+            // true). It also stays registered for later dispatches.
             achievementListeners_.addEventListener(listener);
             if (hasAchievementStats_)
             {
-                listener(true, false);
+                listener(true, true);
             }
         }
 
