@@ -617,7 +617,7 @@ namespace Collision {
             
             for (int i = 0; i < n; ++i) {
                 Vector2 v = points_[i];
-                accumulator += (v.x * (2.0f * v.x + v_prev.x) + v.y * (2.0f * v.y + v_prev.y)) * Math.Vector2Util.Cross(v, v_prev);
+                accumulator += (v.sqrMagnitude + Math.Vector2Util.Dot(v, v_prev) + v_prev.sqrMagnitude) * Math.Vector2Util.Cross(v, v_prev);
                 v_prev = v;
             }
 

@@ -169,7 +169,7 @@ namespace Collision {
 			float accumulator = 0.0f;
 			Vector2 prev = pointC_;
 			foreach (Vector2 v in getRelativeOutlinePoints()) {
-				accumulator += (v.x * (2.0f * v.x + prev.x) + v.y * (2.0f * v.y + prev.y)) * Math.Vector2Util.Cross(v, prev);
+				accumulator += (v.sqrMagnitude + Math.Vector2Util.Dot(v, prev) + prev.sqrMagnitude) * Math.Vector2Util.Cross(v, prev);
 				prev = v;
 			}
 			return accumulator / 12.0f;
