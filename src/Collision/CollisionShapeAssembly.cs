@@ -87,7 +87,6 @@ namespace Collision {
             shapeRefs.Clear();
         }
 
-        static Vector2 Axis_;
         static Vector2 Dist_;
 
         internal override Vector2 getSpan(Vector2 axis) {
@@ -174,11 +173,12 @@ namespace Collision {
             float res = shapes_[0].getOverlap(o, ref outAxis);
             int n = shapes_.Count;
             for (int i = 1; i < n; ++i) {
-                float overlap = shapes_[i].getOverlap(o, ref Axis_);
+                Vector2 axis = Vector2.zero;
+                float overlap = shapes_[i].getOverlap(o, ref axis);
                 if (overlap > res) {
                     res = overlap;
-                    outAxis.x = Axis_.x;
-                    outAxis.y = Axis_.y;
+                    outAxis.x = axis.x;
+                    outAxis.y = axis.y;
                 }
             }
             return res;
@@ -188,11 +188,12 @@ namespace Collision {
             float res = shapes_[0].getOverlap(o, ref outAxis);
             int n = shapes_.Count;
             for (int i = 1; i < n; ++i) {
-                float overlap = shapes_[i].getOverlapWithCircle(o, ref Axis_);
+                Vector2 axis = Vector2.zero;
+                float overlap = shapes_[i].getOverlapWithCircle(o, ref axis);
                 if (overlap > res) {
                     res = overlap;
-                    outAxis.x = Axis_.x;
-                    outAxis.y = Axis_.y;
+                    outAxis.x = axis.x;
+                    outAxis.y = axis.y;
                 }
             }
             return res;
@@ -202,11 +203,12 @@ namespace Collision {
             float res = shapes_[0].getOverlap(o, ref outAxis);
             int n = shapes_.Count;
             for (int i = 1; i < n; ++i) {
-                float overlap = shapes_[i].getOverlapWithPoly(o, ref Axis_);
+                Vector2 axis = Vector2.zero;
+                float overlap = shapes_[i].getOverlapWithPoly(o, ref axis);
                 if (overlap > res) {
                     res = overlap;
-                    outAxis.x = Axis_.x;
-                    outAxis.y = Axis_.y;
+                    outAxis.x = axis.x;
+                    outAxis.y = axis.y;
                 }
             }
             return res;
@@ -216,11 +218,12 @@ namespace Collision {
             float res = shapes_[0].getOverlap(o, ref outAxis);
             int n = shapes_.Count;
             for (int i = 1; i < n; ++i) {
-                float overlap = shapes_[i].getOverlapWithRay(o, ref Axis_);
+                Vector2 axis = Vector2.zero;
+                float overlap = shapes_[i].getOverlapWithRay(o, ref axis);
                 if (overlap > res) {
                     res = overlap;
-                    outAxis.x = Axis_.x;
-                    outAxis.y = Axis_.y;
+                    outAxis.x = axis.x;
+                    outAxis.y = axis.y;
                 }
             }
             return res;
@@ -230,11 +233,12 @@ namespace Collision {
             float res = shapes_[0].getOverlap(o, ref outAxis);
             int n = shapes_.Count;
             for (int i = 1; i < n; ++i) {
-                float overlap = shapes_[i].getOverlapWithTriangle(o, ref Axis_);
+                Vector2 axis = Vector2.zero;
+                float overlap = shapes_[i].getOverlapWithTriangle(o, ref axis);
                 if (overlap > res) {
                     res = overlap;
-                    outAxis.x = Axis_.x;
-                    outAxis.y = Axis_.y;
+                    outAxis.x = axis.x;
+                    outAxis.y = axis.y;
                 }
             }
             return res;
@@ -244,11 +248,12 @@ namespace Collision {
             float res = shapes_[0].getOverlap(o, ref outAxis);
             int n = shapes_.Count;
             for (int i = 1; i < n; ++i) {
-                float overlap = shapes_[i].getOverlapWithPoint(o, ref Axis_);
+                Vector2 axis = Vector2.zero;
+                float overlap = shapes_[i].getOverlapWithPoint(o, ref axis);
                 if (overlap > res) {
                     res = overlap;
-                    outAxis.x = Axis_.x;
-                    outAxis.y = Axis_.y;
+                    outAxis.x = axis.x;
+                    outAxis.y = axis.y;
                 }
             }
             return res;

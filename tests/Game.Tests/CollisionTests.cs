@@ -48,6 +48,13 @@ namespace Game.Tests {
 			CollisionShape triangle = new CollisionTriangle(new Vector2(0, 0), new Vector2(4, 0), new Vector2(0, 4));
 			Assert.Equal(0.25f, triangle.getOverlap(new CollisionPoly(new Vector2(2, -0.75f), new Vector2(1, 1)), ref axis), 4);
 			Assert.Equal(1f, Mathf.Abs(axis.y), 4);
+			// An assembly within an assembly gives the axis of its deepest shape
+			CollisionShape nested = new CollisionShapeAssembly(new CollisionCircle(new Vector2(20, 20), 1),
+				new CollisionShapeAssembly(new CollisionCircle(new Vector2(3, 0), 2), new CollisionCircle(new Vector2(0, 3.5f), 2)));
+			Assert.Equal(1f, nested.getOverlap(new CollisionCircle(new Vector2(0, 0), 2), ref axis), 4);
+			Assert.Equal(1f, Mathf.Abs(axis.x), 4);
+			Assert.Equal(1f, new CollisionCircle(new Vector2(0, 0), 2).getOverlap(nested, ref axis), 4);
+			Assert.Equal(1f, Mathf.Abs(axis.x), 4);
 		}
 
 		[Fact]
