@@ -29,6 +29,7 @@ namespace Gfx {
     public LoadableResDependentGameObject() : base("") { }
 
     public override void free() {
+      lowGuiGameObject_ = highGuiGameObject_ = null;
       Pool_.free(this);
     }
     public override Loadable CloneAsLoadable() {
