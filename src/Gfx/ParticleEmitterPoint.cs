@@ -38,7 +38,7 @@ public class ParticleEmitterPoint : ParticleEmitter {
 	private static void SetOrient( object target, bool orient ) { ( target as ParticleEmitterPoint ).orient_ = orient; }
 	private static void SetGravity( object target, U.Vector2 gravity ) { ( target as ParticleEmitterPoint ).gravity_ = gravity; }
 	private static void SetInitialSpeed( object target, Range initialSpeed ) { ( target as ParticleEmitterPoint ).initialSpeed_ = initialSpeed; }
-	private static void SetAngleRng( object target, Range angleRng ) { ( target as ParticleEmitterPoint ).angleRng_ = angleRng; }
+	private static void SetAngleRng( object target, Range angleRng ) { ParticleEmitterPoint target_ = target as ParticleEmitterPoint; target_.angleRng_ = angleRng; target_.angleRng_.order(); }
 	private static void SetAcceleration( object target, Range val ) {
         ParticleEmitterPoint target_ = target as ParticleEmitterPoint;
         target_.acceleration_ = val;

@@ -46,7 +46,7 @@ public class ParticleEmitterRectangle : ParticleEmitter {
 	private static void SetOrient( object target, bool val ) { ( target as ParticleEmitterRectangle ).orient_ = val; }
 	private static void SetGravity( object target, U.Vector2 val ) { ( target as ParticleEmitterRectangle ).gravity_ = val; }
 	private static void SetInitialSpeed( object target, Range val ) { ( target as ParticleEmitterRectangle ).initialSpeed_ = val; }
-	private static void SetAngleRng( object target, Range val ) { ( target as ParticleEmitterRectangle ).angleRng_ = val; }
+	private static void SetAngleRng( object target, Range val ) { ParticleEmitterRectangle target_ = target as ParticleEmitterRectangle; target_.angleRng_ = val; target_.angleRng_.order(); }
 	private static void SetAcceleration( object target, Range val ) {
         ParticleEmitterRectangle target_ = target as ParticleEmitterRectangle;
         target_.acceleration_ = val;
