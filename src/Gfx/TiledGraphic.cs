@@ -118,7 +118,7 @@ namespace Gfx {
 
         float width = dimensions.width_ / (material.mainTexture.width * tileScale);
         float height = dimensions.height_ / (material.mainTexture.height * tileScale);
-        tileOffset = (tileOffset * tileScale) / (material.mainTexture.height);
+        tileOffset = new Vector2((tileOffset.x * tileScale) / material.mainTexture.width, (tileOffset.y * tileScale) / material.mainTexture.height);
         Vector2[] faceUvs = new Vector2[] {
           tileOffset + Vector2Util.ZERO,
           tileOffset + new Vector2(width, 0),
@@ -241,8 +241,8 @@ namespace Gfx {
       indices[1] = 1;
       indices[2] = 3;
       indices[3] = 0;
-      indices[4] = 2;
-      indices[5] = 3;
+      indices[4] = 3;
+      indices[5] = 2;
 
       Color32[] lineColors32 = new Color32[4];
       lineColors32[0] = color;
