@@ -216,7 +216,7 @@ public class KeyboardInputSource : InputSource {
 				maxVal = keyCode;
 			}
 		}
-		return maxVal;
+		return maxVal + 1;
 	}
 
 	/*Total number of keys*/
