@@ -205,8 +205,13 @@ public class MouseInputSource : InputSource {
 
 	/*PRIVATE METHODS*/
 	private void queueMouseMove() {
+		if(replaying_) {
+			return;
+		}
 		Vector2 newMousePos = mapPositionToDefaultDims(
 			new Vector2(UnityEngine.Input.mousePosition.x, UnityEngine.Input.mousePosition.y));
+		newMousePos.x = Mathf.Floor(newMousePos.x);
+		newMousePos.y = Mathf.Floor(newMousePos.y);
 		if(newMousePos != mousePos_) {
 			mousePos_ = newMousePos;
 			onMouseMove(mousePos_);

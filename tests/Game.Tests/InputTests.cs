@@ -155,15 +155,19 @@ namespace Game.Tests {
 			InputHost.Frames(2);
 			StringBuilder log = new StringBuilder();
 			InputMgr.Instance_.exportInputLog(log);
+			Vector2 recordedPos = InputMgr.Instance_.getMousePosition();
 
 			List<string> replayed = new List<string>();
 			InputHost.Start(replayLog: log.ToString());
 			Listen(replayed);
+			// The live pointer stays elsewhere during the replay.
+			StandInHost.SetMousePosition(900f, 700f);
 			InputHost.Frames(7);
 
 			Assert.Equal(new[] { "h", "i", "enter" }, recorded.GetRange(0, 3));
 			Assert.Equal("wheel -1.5", recorded[recorded.Count - 1]);
 			Assert.Equal(recorded, replayed);
+			Assert.Equal(recordedPos, InputMgr.Instance_.getMousePosition());
 		}
 
 		private static void Listen(List<string> log) {
