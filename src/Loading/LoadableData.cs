@@ -331,7 +331,7 @@ public class LoadableData : IFreeable
         JsonNode data = Json.Create();
         JsonNode loadablesData = JsonArray.Create();
 
-        List<Loadable> defaultLoadables = LoadableUtil.GetLoadables(loadableType_);
+        IReadOnlyList<Loadable> defaultLoadables = LoadableUtil.GetCachedLoadables(loadableType_);
 
 
         int defaultCount = defaultLoadables.Count;
