@@ -23,6 +23,7 @@ namespace Loading
 		{
 			var copy_ = Pool_.create();
 			copy_.init(this);
+			copy_.foldout_ = foldout_;
 			return copy_;
 		}
 
