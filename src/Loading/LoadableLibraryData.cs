@@ -99,6 +99,18 @@ namespace Loading
 		{
 			EditorUtilWrapper.BeginHorizontal();
 
+			if (valueType_ == null)
+			{
+				//after hotloads the type is null.
+				valueType_ = ReflectionUtil.GetTypeFromCondensedName(typeAsString_);
+			}
+
+			if (libraryType_ == null)
+			{
+				//after hotloads the type is null.
+				libraryType_ = ReflectionUtil.GetTypeFromCondensedName(libraryAsString_);
+			}
+
 			ILibrary library_ = TypeUtil.GetInstance(libraryType_) as ILibrary;
 
 			List<string> elementNames_ = library_.getElementNames();
