@@ -129,6 +129,7 @@ namespace Loading {
 			ret.foldout_ = true;
 			ret.loadCallback_ = loadCallback;
 			
+			ret.createLoadable_ = null;
 			if (defaultVal != null) {
 				for (int i = 0, size = defaultVal.Count; i < size; ++i) {
 					ret.loadables_.Add(ret.createNewLoadable(defaultVal[i]));

@@ -157,6 +157,10 @@ namespace Game.Tests {
 			Assert.Equal(new List<uint> { 9 }, TestOwner.Uints_);
 			Assert.Equal(new List<bool> { true }, TestOwner.Bools_);
 			Assert.Equal(new List<TestMood> { TestMood.ANGRY }, TestOwner.Moods_);
+
+			// A pooled list that last held library data builds plain defaults again
+			LoadableList.CreateInstance<TestEntry, TestLibrary>("Lib", (t, v) => { }).free();
+			Assert.Equal(new List<int> { 4 }, LoadableList.CreateInstance<int>("Ints", new List<int> { 4 }, (t, v) => { }).getValue() as List<int>);
 		}
 
 		[Fact]
