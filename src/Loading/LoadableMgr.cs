@@ -116,6 +116,10 @@ public class LoadableMgr
                 {
                     backgroundTypes_.Add(loadableType);
                 }
+                else if (LoadableUtil.GetLoadBehavior(loadableType) == LoadBehavior.LOAD_ONLY_IF_PLAYING_IN_EDITOR)
+                {
+                    continue;
+                }
                 else
                 {
                     TimeProfiler.Start("Loadables - LoadTxt");
@@ -125,7 +129,10 @@ public class LoadableMgr
                     yield return null;
                     TimeProfiler.Start("Loadables - ParseJson");
                     string parsedJson = jsonAsset.text;
-                    StringUtil.IsEmptyOrNull(parsedJson);
+                    if (StringUtil.IsEmptyOrNull(parsedJson))
+                    {
+                        parsedJson = "{}";
+                    }
                     Reference<JsonNode> iterativeParsedJson = Reference<JsonNode>.Create();
                     IEnumerator iterativeJson = Json.IterativeParse(parsedJson, iterativeParsedJson);
                     while (iterativeJson.MoveNext())
@@ -231,7 +238,12 @@ public class LoadableMgr
         TextAsset jsonAsset = EditorUtilWrapper.LoadNecessaryTextAsset(LoadableUtil.GetDefaultJsonPath(loadableType));
 
         Reference<JsonNode> iterativeParsedJson = Reference<JsonNode>.Create();
-        IEnumerator iterativeJson = Json.IterativeParse(jsonAsset.text, iterativeParsedJson);
+        string parsedJson = jsonAsset.text;
+        if (StringUtil.IsEmptyOrNull(parsedJson))
+        {
+            parsedJson = "{}";
+        }
+        IEnumerator iterativeJson = Json.IterativeParse(parsedJson, iterativeParsedJson);
         while (iterativeJson.MoveNext())
         {
             yield return null;
@@ -273,6 +285,9 @@ public class LoadableMgr
         {
             yield return null;
         }
+
+        loadableData.free();
+        loadableData = null;
 
         yield break;
     }
