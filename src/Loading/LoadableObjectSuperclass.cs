@@ -472,6 +472,7 @@ namespace Loading
         {
             if (this.loadable_ != null)
             {
+                this.loadable_.free();
                 this.loadable_ = null;
             }
         }
@@ -558,6 +559,7 @@ namespace Loading
                 // own defaults decide what is written.
                 Loadable loadableCompareTo = createDefaultChildLoadable();
                 node["L"] = this.loadable_.toJson(loadableCompareTo);
+                loadableCompareTo.free();
             }
             node["C"] = this.getClassTypeCondensedName();
             node["T"] = this.typeAsString_;
@@ -635,6 +637,8 @@ namespace Loading
         static new public IEnumerator IterativeFromJson(JsonNode data, bool loadForEditor, Reference<Loadable> result)
         {
             LoadableObjectSuperclass res = Pool_.create();
+            res.classNames_ = null;
+            res.nameToType_ = null;
 
             JsonNode childLoadableNode = data["L"];
 
