@@ -21,6 +21,7 @@ namespace Loading {
 		public LoadableAudioClip() : base("") {}
 
 		public override void free() {
+			guiAudioClip_ = null;
 			Pool_.free(this);
 		}
 

@@ -18,6 +18,7 @@ public class LoadableMaterial : Loadable
     private static Pool<LoadableMaterial> Pool_ = PoolMgr.CreatePool<LoadableMaterial>(1, false);
     public override void free()
     {
+        guiMaterial_ = null;
         Pool_.free(this);
     }
 

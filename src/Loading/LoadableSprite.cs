@@ -30,6 +30,7 @@ namespace Loading
 
         public override void free()
         {
+            this.guiSprite_ = null;
             Pool_.free(this);
         }
 
