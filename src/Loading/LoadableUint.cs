@@ -82,9 +82,11 @@ namespace Loading
             EditorUtilWrapper.BeginHorizontal();
             EditorUtilWrapper.IndentedPrefixLabel(name_);
             EditorUtilWrapper.BeginTempIndent();
-            // A negative stored value is shown as 0; whatever the field returns replaces it, so
-            // any edit on a row showing 0 saves 0.
-            this.param_ = EditorUtilWrapper.IntField(this.param_ < 0 ? 0 : this.param_);
+            // A negative stored value is shown as 0; it is replaced only when the field returns a
+            // different value, so drawing the row leaves it as it was.
+            int shown = this.param_ < 0 ? 0 : this.param_;
+            int edited = EditorUtilWrapper.IntField(shown);
+            if (edited != shown) this.param_ = edited;
             EditorUtilWrapper.EndTempIndent();
             EditorUtilWrapper.EndHorizontal();
         }
