@@ -49,7 +49,8 @@ namespace Loading {
 		protected override JsonNode doToJson() {
 			JsonNode json = Json.Create();
 			json[NAME_KEY] = name_;
-			json[PARAM_KEY] = param_.ToString();
+			json[PARAM_KEY] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "[({0:R}, {1:R}) - ({2:R}, {3:R})]",
+				param_.l_, param_.b_, param_.r_, param_.t_);
 			return json;
 		}
 

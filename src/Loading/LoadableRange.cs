@@ -61,9 +61,10 @@ namespace Loading
         {
             JsonNode node = Json.Create();
             node["N"] = this.name_;
-            // Saved as text; loading works only while Math.Range.Parse accepts this ToString
-            // output.
-            node["P"] = this.param_.ToString();
+            // Saved as text in the Range.ToString "[start, end]" layout, with round-trip precision and
+            // invariant culture, so that Math.Range.Parse reads it back.
+            node["P"] = "[" + this.param_.start_.ToString("R", System.Globalization.CultureInfo.InvariantCulture) + ", "
+                + this.param_.end_.ToString("R", System.Globalization.CultureInfo.InvariantCulture) + "]";
             return node;
         }
 

@@ -4,6 +4,7 @@
  * Vector2Util.Parse.
  */
 using System;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -61,9 +62,11 @@ namespace Loading
         {
             JsonNode node = Json.Create();
             node["N"] = this.name_;
-            // Saved with Vector2.ToString, so the precision kept in JSON is whatever that format
-            // writes.
-            node["P"] = this.param_.ToString();
+            // Saved in the Vector2.ToString "(x, y)" layout, with round-trip precision and invariant
+            // culture.
+            node["P"] = string.Format(CultureInfo.InvariantCulture, "({0}, {1})",
+                this.param_.x.ToString("R", CultureInfo.InvariantCulture),
+                this.param_.y.ToString("R", CultureInfo.InvariantCulture));
             return node;
         }
 

@@ -85,6 +85,17 @@ namespace Game.Tests {
 		}
 	}
 
+	public class TestVectorOwner {
+		public static Vector2 Vec2_; public static Vector3 Vec3_;
+
+		static List<Loadable> GetLoadables() {
+			return new List<Loadable> {
+				LoadableVector2.CreateInstance("Vec2", Vector2.zero, (t, v) => Vec2_ = v),
+				LoadableVector3.CreateInstance("Vec3", Vector3.zero, (t, v) => Vec3_ = v),
+			};
+		}
+	}
+
 	public class LoadingTests {
 		// Same steps as LoadableMgr.init for one type.
 		internal static void Load(Type owner, string json) {
@@ -134,6 +145,17 @@ namespace Game.Tests {
 			Assert.Equal(new Color(1f, 0.5f, 0f, 1f), TestOwner.Color_);
 			Assert.Equal(new Vector2(1.5f, -2f), TestOwner.Vec2_);
 			Assert.Equal(new Vector3(1f, 2f, 3.5f), TestOwner.Vec3_);
+
+			// Saved vectors keep every digit
+			LoadableData data = LoadableData.FromJson(Json.Parse(("{'L':[" + Leaf("LoadableVector2", "Vec2", "(0.125, 0.3333333)") + ","
+				+ Leaf("LoadableVector3", "Vec3", "(0.125, 1.005, -2.0001)") + "],'T':'Game.Tests.TestVectorOwner','F':'False'}").Replace('\'', '"')), false);
+			data.setLoadableTypeInfo(typeof(TestVectorOwner));
+			data.updateLoadables();
+			string saved = data.toJson().ToString();
+			data.free();
+			Load(typeof(TestVectorOwner), saved);
+			Assert.Equal(new Vector2(0.125f, 0.3333333f), TestVectorOwner.Vec2_);
+			Assert.Equal(new Vector3(0.125f, 1.005f, -2.0001f), TestVectorOwner.Vec3_);
 		}
 
 		[Fact]
