@@ -48,7 +48,8 @@ public class LoadableVector3 : LoadableParam<UnityEngine.Vector3> {
     protected override JsonNode doToJson() {
         JsonNode json = Json.Create();
         json["N"]  = name_;
-        json["P"] = param_.ToString();
+        json["P"] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:R}, {1:R}, {2:R})",
+                                  param_.x, param_.y, param_.z);
         return json;
     }
 
