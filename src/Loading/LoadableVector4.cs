@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Math;
 using Util;
 
@@ -52,7 +53,10 @@ public class LoadableVector4 : LoadableParam<UnityEngine.Vector4> {
     protected override JsonNode doToJson() {
         JsonNode json = Json.Create();
         json["N"]  = name_;
-        json["P"] = param_.ToString();
+        json["P"] = "(" + param_.x.ToString("R", CultureInfo.InvariantCulture) + ", " +
+                    param_.y.ToString("R", CultureInfo.InvariantCulture) + ", " +
+                    param_.z.ToString("R", CultureInfo.InvariantCulture) + ", " +
+                    param_.w.ToString("R", CultureInfo.InvariantCulture) + ")";
         return json;
     }
 
