@@ -25,7 +25,7 @@ namespace Math
 
         //-------------------------- Properties ----------------------------//
         public Vector2 center_        { get { return new Vector2((l_ + r_) * 0.5f, (b_ + t_) * 0.5f); } }
-        public Vector2 extents_       { get { return new Vector2(width_ * 0.5f, height_ * 0.5f); } }
+        public Vector2 extents_       { get { return new Vector2(((long)r_ - l_) * 0.5f, ((long)t_ - b_) * 0.5f); } }
         public Vector2Int dims_          { get { return new Vector2Int(width_, height_); } }
 
         public Vector2Int topLeft_       { get { return new Vector2Int(l_, t_); } }
@@ -37,8 +37,8 @@ namespace Math
         public Vector2 topCenter_     { get { return new Vector2((l_ + r_) * 0.5f, t_); } }
         public Vector2 bottomCenter_  { get { return new Vector2((l_ + r_) * 0.5f, b_); } }
 
-        public int width_             { get { return r_ - l_; } }
-        public int height_            { get { return t_ - b_; } }
+        public int width_             { get { return (int)System.Math.Min((long)r_ - l_, Int32.MaxValue); } }
+        public int height_            { get { return (int)System.Math.Min((long)t_ - b_, Int32.MaxValue); } }
         public float centerX_         { get { return (l_ + r_) * 0.5f; } }
         public float centerY_         { get { return (t_ + b_) * 0.5f; } }
 
@@ -129,8 +129,8 @@ namespace Math
 
         public float getRadius()
         {
-            float halfWidth = (r_ - l_) * 0.5f;
-            float halfHeight = (t_ - b_) * 0.5f;
+            float halfWidth = ((long)r_ - l_) * 0.5f;
+            float halfHeight = ((long)t_ - b_) * 0.5f;
 
             return Mathf.Sqrt(halfWidth * halfWidth + halfHeight * halfHeight);
         }
