@@ -27,12 +27,12 @@ namespace Math {
         /// <returns>A modest estimate for precision, defaults to two</returns>
         public static int getDefaultPrecision(this ICurve2D curve) {
             // Lengths up to 0.5 get 2. Longer ones get a quarter of the length plus one, capped at
-            // 200 and truncated: length 10 gives 3.5, so 3, and length 1000 gives 251, capped to
-            // 200.
+            // 200, truncated and never below 2: length 10 gives 3.5, so 3, and length 1000 gives
+            // 251, capped to 200.
             float length = curve.getApproxLength();
             int precision = MINIMUM_CURVE_PRECISION;
             if (length > MINIMUM_CURVE_LENGTH) {
-                precision = (int)MathUtil.MinCopy(CURVE_PRECISION_MULTIPLIER * length + 1, MAXIMUM_CURVE_PRECISION);
+                precision = Mathf.Max(MINIMUM_CURVE_PRECISION, (int)MathUtil.MinCopy(CURVE_PRECISION_MULTIPLIER * length + 1, MAXIMUM_CURVE_PRECISION));
             }
             return precision;
         }
