@@ -275,11 +275,11 @@ namespace Math
 
                 dClamp = Vector2Util.Dot(d1, d2);
 
-                if (dClamp > 0.0f) // mitter effect
+                if (dClamp > MITTER_EFFECT_CUTOFF) // mitter effect
                 {
                     m *= (borderHalf / dClamp);
                 }
-                else if (dClamp < 0.0f) // mitter effect
+                else if (dClamp < -MITTER_EFFECT_CUTOFF) // mitter effect
                 {
                     m *= (borderHalf / -dClamp);
                 }
@@ -289,9 +289,12 @@ namespace Math
                     {
                         m = (p2 - p1).PerpCopy();
                         m.Normalize();
+                        m *= borderHalf;
                     }
-
-                    m *= borderHalf;
+                    else
+                    {
+                        m *= (borderHalf / MITTER_EFFECT_CUTOFF);
+                    }
                 }
             }
             else
