@@ -41,8 +41,7 @@ namespace Nav {
 				angle_ = 0;
 				
 				string[] rows = Regex.Split(shapeDesc, SEP);
-				cellCount_ = rows.Length;
-				for(int data=0;data<cellCount_;++data){
+				for(int data=0;data<rows.Length;++data){
 					string desc = rows[data];
 					if(desc != ""){
 						NavGridCellGatherer cellGatherer = new NavGridCellGatherer(desc);
@@ -50,6 +49,7 @@ namespace Nav {
 					}
 				}
 				
+				cellCount_ = cellGatherers_.Count;
 				//create the rotations
 				NavGridCellObjectAreaType currentShape = this;
 				for(;rotations>1;--rotations){//making the rotations for this shape
