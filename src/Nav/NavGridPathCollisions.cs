@@ -33,25 +33,25 @@ namespace Nav {
       goalLayer_ = startLayer;
       teleported_ = false;
       
-      if (!allowWalling) {
-        noWallObj_ = new NavGridNoWallObject(startPos, grid);
-      }
-      
       setPosition(startPos);
+      
+      if (!allowWalling) {
+        noWallObj_ = new NavGridNoWallObject(pos_, grid);
+      }
     }
     
     public override void setPosition(Vector2 pos) {
       pos_.x = pos.x;
       pos_.y = pos.y;
       
-      if (noWallObj_ != null) {
-        noWallObj_.setPosition(pos_);
-      }
-      
       NavGridCell currCell = grid_.getCell(pos_);
       if (currCell == null) {
         grid_.dims_.clampPosInside(ref pos_);
         currCell = grid_.getCell(pos_);
+      }
+      
+      if (noWallObj_ != null) {
+        noWallObj_.setPosition(pos_);
       }
       
       if (currCell_ != currCell) {
@@ -135,6 +135,7 @@ namespace Nav {
               pos_.x = currCell_.pos_.x;
               pos_.y = currCell_.pos_.y;
               teleported_ = true;
+              teleported = true;
             } else {
               currCell_ = goalInfo.toGoal_;
               teleported_ = false;
@@ -207,7 +208,7 @@ namespace Nav {
                   teleported_ = false;
                 }
                 
-                currDist -= distToGoal;
+                currDist -= dist;
                 minDist -= distToGoal;
                 
                 teleported = teleported || teleported_;

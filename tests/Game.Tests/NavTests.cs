@@ -46,6 +46,29 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void PathsStayInTheGridWithinTheirWeightedBudgetAndDoneAtTheirLastGoal() {
+			NavGrid grid = CreateGrid();
+			grid.createGoalObject(new Vector2(-2, -2), false);
+			// A path that may not wall, started and put outside the grid
+			NavGridPath noWall = grid.createPath(new Vector2(50, 50), 0, false, 0);
+			noWall.setPosition(new Vector2(-50, 50));
+			Assert.NotNull(grid.getCell(noWall.getPosition()));
+			// A path that ignores collisions, moved onto its goal and on again
+			NavGridPath free = grid.createPathIgnoreCollisions(new Vector2(1, -2), 0);
+			bool teleported = false;
+			Assert.False(free.move(3, ref teleported));
+			Assert.True(free.move(1, ref teleported));
+
+			// Out of a heavy cell, the minimum move costs that cell's weight
+			NavGrid row = new NavGrid(1, 1, 5);
+			row.createGoalObject(new Vector2(-2, 0), false);
+			new NavGridCellObjectArea(row, new Vector2(2, 0), NavGridCellObjectAreaType.ONE_BY_ONE, 3, 1);
+			NavGridPath heavy = row.createPath(new Vector2(2, 0), 0, true, 0.5f);
+			heavy.move(1.9f, ref teleported);
+			Assert.InRange(heavy.getPosition().x, 1f, 1.1f);
+		}
+
+		[Fact]
 		public void WallsOffTestLeavesNoObstacleBehind() {
 			NavGrid grid = CreateGrid();
 			grid.createGoalObject(new Vector2(-2, -2), false);
