@@ -70,6 +70,9 @@ namespace Nav {
         if (Dir_.x == 0 && Dir_.y == 0) {
           //At goal.
           goalLayer_++;
+          if (goalLayer_ >= goal_.pathInfos_.Count) {
+            return true;
+          }
           goal_ = grid_.getGoalCell(goalLayer_);
         } else {
           float distToGoal = Dir_.magnitude;
