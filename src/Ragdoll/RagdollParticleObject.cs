@@ -324,7 +324,7 @@ namespace Ragdoll
 
                     //Move the new particle by the time that already passed since it should have been emitted, in case there was lag and currTime has increased a lot
                     float timeAlreadyElapsed = currTime_ - nextEmit_;
-                    newp.pos_ += newp.dir_ * timeAlreadyElapsed;
+                    newp.pos_ += newp.dir_ * newp.speed_ * timeAlreadyElapsed;
 
                     nextEmit_ += emissionTime_;
                     particleCount_++;
@@ -398,7 +398,7 @@ namespace Ragdoll
 
             for (RagdollParticle p = particles_.next_; p != null; p = p.next_)
             {
-                int v1 = nextIndex * 3;
+                int v1 = nextIndex * 4;
                 int v2 = v1 + 1;
                 int v3 = v1 + 2;
                 int v4 = v1 + 3;
