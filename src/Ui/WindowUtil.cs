@@ -301,9 +301,9 @@ namespace Ui {
         opposite = bgBoundsCopy.bottomLeft_;
         closing = bgBoundsCopy.bottomRight_;
       } else if (anchorPos.y <= bgBoundsCopy.b_) {
-        preMirror.x = Mathf.Min(anchorPos.x + arrowSize, bgBoundsCopy.r_ + EDGE_EPSILON);
+        preMirror.x = Mathf.Min(anchorPos.x + arrowSize, bgBoundsCopy.r_ - EDGE_EPSILON);
         preMirror.y = bgBoundsCopy.b_;
-        postMirror.x = Mathf.Max(anchorPos.x - arrowSize, bgBoundsCopy.l_ - EDGE_EPSILON);
+        postMirror.x = Mathf.Max(anchorPos.x - arrowSize, bgBoundsCopy.l_ + EDGE_EPSILON);
         postMirror.y = bgBoundsCopy.b_;
 
         mirror = bgBoundsCopy.topLeft_;
