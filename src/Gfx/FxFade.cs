@@ -25,7 +25,7 @@ namespace Gfx {
     private FxFade() { }
 
     public override void update(float elapsedTime) {
-      currTime_ += elapsedTime;
+      currTime_ = MathUtil.MinCopy(currTime_ + elapsedTime, animTime_);
       float value = startAlpha_ + (targetAlpha_ - startAlpha_) * easeFunction_.getValue(currTime_ / animTime_);
       target_.setAlpha(value);
     }

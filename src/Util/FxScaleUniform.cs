@@ -38,7 +38,7 @@ namespace Util
 
         public override void update( float elapsedTime )
         {
-            currTime_ += elapsedTime ;
+            currTime_ = MathUtil.MinCopy( currTime_ + elapsedTime, animTime_ ) ;
             // With start 1, target 2 and currTime_ / animTime_ at 0.5, an ease that returns its
             // input gives a scale of 1.5.
             float value = startScale_ + ( targetScale_ - startScale_ ) * easeFunction_.getValue( currTime_ / animTime_ ) ;
