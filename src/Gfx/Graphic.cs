@@ -656,7 +656,7 @@ public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
               // Handle if editor quad dot was being used.
               MeshFilter meshFilter = renderer.gameObject.GetComponent<
                   MeshFilter>();
-              if (meshFilter && meshFilter.sharedMesh.vertexCount
+              if (meshFilter && meshFilter.sharedMesh != null && meshFilter.sharedMesh.vertexCount
                   < MAX_VERT_ALPHA_COUNT) {
                 byte alpha = (byte)(rendererAlpha * (float)(byte.MaxValue));
 
@@ -725,7 +725,7 @@ public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
           // Handle if editor quad dot was being used.
           MeshFilter meshFilter = renderer.gameObject.GetComponent<
             MeshFilter>();
-          if (meshFilter && meshFilter.sharedMesh.vertexCount
+          if (meshFilter && meshFilter.sharedMesh != null && meshFilter.sharedMesh.vertexCount
               < MAX_VERT_ALPHA_COUNT) {
             colorRGBA.a = (byte)(rendererAlpha * (float)(byte.MaxValue));
 

@@ -169,7 +169,7 @@ namespace Util
                     // color.a seems to want all the alphas to be 1
                     // I think this path in project is slow so let's only use it for simple Meshes where
                     // reading and writing back colors is rapid
-                    if ( mf && mf.sharedMesh.vertexCount < MAX_VERT_ALPHA_COUNT )
+                    if ( mf && mf.sharedMesh != null && mf.sharedMesh.vertexCount < MAX_VERT_ALPHA_COUNT )
                     {
                         // Meshes with fewer than MAX_VERT_ALPHA_COUNT vertices get the alpha
                         // written into every vertex colour of the shared mesh, so every object
