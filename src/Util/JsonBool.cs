@@ -77,6 +77,7 @@ public class JsonBool : JsonNode
   public override void free()
   {
     // After this the instance can be handed out again by Create, so it should not be used further.
+    data_ = false;
     Pool.free( this );
   }
 }
