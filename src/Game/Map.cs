@@ -139,8 +139,8 @@ namespace Game
         }
         void loseALife()
         {
-            bool stillRisking = GameMgr.Instance_.getGame().getUiMgr().loseALife();
-            if (stillRisking == false)
+            bool hasLivesLeft = GameMgr.Instance_.getGame().getUiMgr().loseALife();
+            if (hasLivesLeft == false)
             {
                 lose();
             }

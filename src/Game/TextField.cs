@@ -793,7 +793,7 @@ namespace Ui
             }
 
             //--------------------------------------------------
-            public bool onPaste(Input.InputAction actino, Input.InputState state)
+            public bool onPaste(Input.InputAction action, Input.InputState state)
             {
                 if (hasFocus_ && isCtrlDown_)
                 {

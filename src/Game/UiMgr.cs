@@ -312,9 +312,9 @@ public class UiMgr : LoadableDataObject, Util.IFreeable {
 
             talesTxts_.Add(taleObj);
 
-            CollisionShape talesCollis = new CollisionPoly(taleObj.getBounds());
-            talesCollis.setScaleUniform(1.25f);
-            InteractiveObject taleInterObj = new InteractiveObject(talesCollis, 
+            CollisionShape taleShape = new CollisionPoly(taleObj.getBounds());
+            taleShape.setScaleUniform(1.25f);
+            InteractiveObject taleInterObj = new InteractiveObject(taleShape, 
                                                                    Scene.SceneType.OVERLAY,
                                                                    ZGroup.DEFAULT, 0f, InputGroup.DEFAULT, false,
                                                                    FunctionUtil.Bind<LandmarkTag>(OnTaleClick, con.Item2),

@@ -156,18 +156,18 @@ public class Mover : IReadOnlyMover, Math.IMoveable {
   private void easeToOrientationOverride(float elapsedTime, Vector2 targetPos) {
     float rotationDiff = Math.MathUtil.ClampedAngle(
         Math.Vector2Util.GetOrientation(targetPos - pos_) - orientation_);
-    float speedUpPcnt = Ease.EaseLibrary.easeTo(
+    float maxRotationStep = Ease.EaseLibrary.easeTo(
         rotationSpd_ * elapsedTime,
         Math.MathUtil.AbsCopy(rotationDiff),
         Ease.EaseLibrary.SMOOTH_START_2,
         Math.MathUtil.Clamp01Copy(timeSinceModeChange_ / timeToOrbitOverride_));
-    rotationDiff = Math.MathUtil.ClampCopy(rotationDiff, -speedUpPcnt, speedUpPcnt);
+    rotationDiff = Math.MathUtil.ClampCopy(rotationDiff, -maxRotationStep, maxRotationStep);
     orientation_ = Math.MathUtil.PositiveAngle(orientation_ + rotationDiff);
   }
 
   private float moveFreestyle(float elapsedTime, float moveDist, IMoveTarget target) {
     setMode(MoveMode.FREESTYLE);
-    bool stillMaster = (spd_ <= minSpd_);
+    bool atMinSpeed = (spd_ <= minSpd_);
     Vector2 targetPos = target.getTargetPosition();
     Vector2 dist = targetPos - pos_;
     float distance = dist.magnitude;
@@ -179,7 +179,7 @@ public class Mover : IReadOnlyMover, Math.IMoveable {
       moveDist -= distance;
       pos_ = targetPos;
       setMode(MoveMode.UNKNOWN);
-    } else if (stillMaster) {
+    } else if (atMinSpeed) {
       dist.Normalize();
       pos_ += dist * moveDist;
       moveDist = 0;

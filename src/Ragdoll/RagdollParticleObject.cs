@@ -431,10 +431,10 @@ namespace Ragdoll
 
                 //vertices
                 float len = Mathf.Min(1.0f + p.speed_ / FRICTION, MAX_PARTICLE_LENGTH) * 0.5f;
-                Vector2 vter = Vector2Util.PerpCopy(p.dir_) * 0.5f;
-                Vector2 hter = p.dir_ * len;
-                Vector2 left = hter + vter;
-                Vector2 right = hter - vter;
+                Vector2 halfAcross = Vector2Util.PerpCopy(p.dir_) * 0.5f;
+                Vector2 halfAlong = p.dir_ * len;
+                Vector2 left = halfAlong + halfAcross;
+                Vector2 right = halfAlong - halfAcross;
                 vertices[v1] = p.pos_ + left;
                 vertices[v2] = p.pos_ + right;
                 vertices[v3] = p.pos_ - left;

@@ -39,9 +39,9 @@ namespace Util
             // this pass.
             for ( int idx = 0 ; idx < count ; )
             {
-                Fx<T> ph = effects_[idx] ;
-                ph.update(elapsedTime) ;
-                if( ph.isFinished() )
+                Fx<T> fx = effects_[idx] ;
+                fx.update(elapsedTime) ;
+                if( fx.isFinished() )
                 {
                     effects_.RemoveAt( idx ) ;
                     --count ;

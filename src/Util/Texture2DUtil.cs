@@ -25,13 +25,13 @@ namespace Util {
                 // row 2 from the center, sqrt(9 - 4) is about 2.24.
                 var xwidth = Mathf.Sqrt(Mathf.Max(0, squaredradius - dist * dist));
 
-                int texWidthy = texWidth * y;
+                int rowStart = texWidth * y;
                 // Columns are clamped to 0 through texWidth - 1 and then offset by the row's start
                 // in the flat array.
-                int xstart = texWidthy + Mathf.FloorToInt(Mathf.Max(0, cx - xwidth));
-                int xEnd = texWidthy + Mathf.CeilToInt(Mathf.Min(cx + xwidth, texWidthMinus1));
+                int xstart = rowStart + Mathf.FloorToInt(Mathf.Max(0, cx - xwidth));
+                int xEnd = rowStart + Mathf.CeilToInt(Mathf.Min(cx + xwidth, texWidthMinus1));
 
-                for (int xmy = xEnd, x = xstart; x <= xmy; x++) {
+                for (int x = xstart; x <= xEnd; x++) {
                     pixels[x] = color;
                 }
             }

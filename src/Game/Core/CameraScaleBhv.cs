@@ -12,9 +12,9 @@ namespace Game.Core {
         void Start() {
             UnityEngine.Camera cam = this.gameObject.GetComponent<UnityEngine.Camera>();
 
-            GameLoopBhv glb = main_.GetComponent<GameLoopBhv>();
-            int width = glb.getTargetWidth();
-            int height = glb.getTargetHeight();
+            GameLoopBhv gameLoop = main_.GetComponent<GameLoopBhv>();
+            int width = gameLoop.getTargetWidth();
+            int height = gameLoop.getTargetHeight();
 
             float currResolution = (float)Screen.width/(float)Screen.height;
             float resolution = (float)width/(float)height;
