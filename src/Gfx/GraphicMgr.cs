@@ -21,7 +21,7 @@ namespace Gfx {
   public class GraphicMgr : LoadableDataObject {
     // Reset the single instance reference during load in Edit Mode.
     // This also resets the singleton during script recompile.
-    // Note: Does not reset in the Player because this class is not a MonoBehavior.
+    // Note: Does not reset in the Player because this class is not a MonoBehaviour.
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
     static void ExpPlayModeResetStatics() {
       InstanceRef_ = null;

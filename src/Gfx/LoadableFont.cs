@@ -31,7 +31,7 @@ namespace Gfx {
     }
 
     // Write custom GUI code for this data type.
-    // Invoked through LoadableParam.onGUI.
+    // Invoked through Loadable.OnGUI.
     protected override void doOnGUI() {
       // This will show up as a text field along with any other custom loadables. Same syntax as
       // Unity's immediate mode gui.

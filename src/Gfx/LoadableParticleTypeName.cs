@@ -17,7 +17,7 @@ namespace Gfx {
   public class LoadableParticleTypeName : Loadable {
     // GUI program
     // Write custom GUI code for this data type.
-    // Invoked through LoadableParam.onGUI.
+    // Invoked through Loadable.OnGUI.
     protected override void doOnGUI() {
       EditorUtilWrapper.BeginHorizontal();
 
