@@ -56,7 +56,7 @@ namespace Collision {
         }
 
         public List<CollisionShape> getShapesRef() {
-            return ListUtil.Clone(shapes_) as List<CollisionShape>;
+            return ListUtil.Clone(shapes_);
         }
         public IReadOnlyList<CollisionShape> getShapes() {
             return shapes_;

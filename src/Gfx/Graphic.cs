@@ -34,7 +34,7 @@ public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
     var loadables = new List<Loadable>();
     loadables.Add(LoadableGameObject.CreateInstance(
       "Graphic Game Object", null, SetGameObject
-    ) as LoadableGameObject);
+    ));
     return loadables;
   }
 

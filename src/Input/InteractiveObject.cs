@@ -280,7 +280,7 @@ public class InteractiveObject : CollidableObject<InteractiveObject> {
 	 */
 	public object Clone() {
 		return new InteractiveObject(
-			(CollisionShape)getShape(),
+			getShape(),
 			sType_, zGroup_, z_, inputGroups_,
 			propagate_, keepOnDownOut_, onClick_, onHover_, onHoverOut_, onDown_, onDownOut_,
 			onReleased_, onReleasedOut_

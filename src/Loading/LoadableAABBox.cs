@@ -8,7 +8,7 @@ namespace Loading {
 	public class LoadableAABBox : LoadableParam<AABBox> {
 		static readonly Pool<LoadableAABBox> Pool_ = PoolMgr.CreatePool<LoadableAABBox>(1);
 		public static LoadableAABBox CreateInstance(string loadParamName, AABBox defaultVal, Action<object, AABBox> loadCallback) {
-			LoadableAABBox obj = Pool_.create() as LoadableAABBox;
+			LoadableAABBox obj = Pool_.create();
 			obj.init(loadParamName, defaultVal, loadCallback);
 			return obj;
 		}
@@ -18,7 +18,7 @@ namespace Loading {
 		}
 
 		public override Loadable CloneAsLoadable() {
-			LoadableAABBox clone = Pool_.create() as LoadableAABBox;
+			LoadableAABBox clone = Pool_.create();
 			clone.init(this);
 			return clone;
 		}
@@ -55,7 +55,7 @@ namespace Loading {
 		}
 
 		public static Loadable FromJson(JsonNode data, bool loadForEditor) {
-			var loadable = Pool_.create() as LoadableAABBox;
+			var loadable = Pool_.create();
 			loadable.param_ = AABBox.Parse(data[PARAM_KEY]);
 			loadable.name_ = data[NAME_KEY];
 			return loadable;

@@ -11,7 +11,7 @@ namespace Loading {
 		AudioClip guiAudioClip_;
 
 		public static LoadableAudioClip CreateInstance(string loadParamName, AudioClip defaultVal, Action<object, AudioClip> loadCallback) {
-			LoadableAudioClip resource = Pool_.create() as LoadableAudioClip;
+			LoadableAudioClip resource = Pool_.create();
 			resource.name_ = loadParamName;
 			resource.param_ = defaultVal == null ? "" : EditorUtilWrapper.GetAssetPath(defaultVal);
 			resource.loadCallback_ = loadCallback;
@@ -26,7 +26,7 @@ namespace Loading {
 		}
 
 		public override Loadable CloneAsLoadable() {
-			LoadableAudioClip clone = Pool_.create() as LoadableAudioClip;
+			LoadableAudioClip clone = Pool_.create();
 			clone.init(this);
 			return clone;
 		}
@@ -91,7 +91,7 @@ namespace Loading {
 		}
 
 		public static Loadable FromJson(JsonNode data, bool loadForEditor) {
-			var audioClip = Pool_.create() as LoadableAudioClip;
+			var audioClip = Pool_.create();
 			audioClip.param_ = data[PARAM_KEY];
 			audioClip.name_ = data[NAME_KEY];
 			return audioClip;

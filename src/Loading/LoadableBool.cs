@@ -8,7 +8,7 @@ namespace Loading {
 		static Pool<LoadableBool> Pool_ = PoolMgr.CreatePool<LoadableBool>(1);
 
 		public static LoadableBool CreateInstance(string loadParamName, bool defaultVal, Action<object, bool> loadCallback) {
-			LoadableBool boolLoadable = Pool_.create() as LoadableBool;
+			LoadableBool boolLoadable = Pool_.create();
 			boolLoadable.init(loadParamName, defaultVal, loadCallback);
 			return boolLoadable;
 		}
@@ -18,7 +18,7 @@ namespace Loading {
 		}
 
 		public override Loadable CloneAsLoadable() {
-			LoadableBool clone = Pool_.create() as LoadableBool;
+			LoadableBool clone = Pool_.create();
 			clone.init(this);
 			return clone;
 		}
@@ -40,7 +40,7 @@ namespace Loading {
 		}
 		
 		public static Loadable FromJson(JsonNode data, bool loadForEditor) {
-			var obj = Pool_.create() as LoadableBool;
+			var obj = Pool_.create();
 			obj.param_ = data[PARAM_KEY] == "T";
 			obj.name_ = data[NAME_KEY];
 			return obj;

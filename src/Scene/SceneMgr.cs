@@ -43,8 +43,8 @@ namespace Scene {
             );
 
             var firstDims = ScreenSizeRecord.Create(
-                (int)UnityEngine.Mathf.FloorToInt(currStageDims_.width_),
-                (int)UnityEngine.Mathf.FloorToInt(currStageDims_.height_),
+                UnityEngine.Mathf.FloorToInt(currStageDims_.width_),
+                UnityEngine.Mathf.FloorToInt(currStageDims_.height_),
                 (int)timeStamp_
             );
             this.screenSizeRecords_.addBefore(firstDims);

@@ -43,7 +43,7 @@ namespace Util
                     }
                     else
                     {
-                        rtrn = (T)current.Current;
+                        rtrn = current.Current;
                     }
                 }
                 stack.Pop();

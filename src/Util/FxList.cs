@@ -28,7 +28,7 @@ namespace Util
         public FxList( FxList<T> o )
         {
             target_ = o.target_ ;
-            effects_ = ListUtil.Clone( o.effects_ ) as List<Fx<T>> ;
+            effects_ = ListUtil.Clone( o.effects_ ) ;
         }
         
         public void update( float elapsedTime )
