@@ -7,8 +7,7 @@ namespace Game
     {
         public static List<Loadable> GetLoadableParams()
         {
-            List<Loadable> loadables = new List<Loadable>();
-            return loadables;
+            return new List<Loadable>();
         }
 
         public HashSet<Hex> gatherValid(IReadOnlyList<Landmark> landmarks, LandmarkTag constraintTag)

@@ -603,8 +603,7 @@ namespace Loading {
 			System.Func<string, LoadableType> customConstructor = createLoadable_ as System.Func<string, LoadableType>;
 
 			string name = createElemName(loadables_.Count);
-			LoadableType loadableObj = customConstructor(name);
-			return loadableObj;
+			return customConstructor(name);
 		}
 
 		/**

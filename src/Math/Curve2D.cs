@@ -390,8 +390,7 @@ namespace Math {
                 float currentPos = lastPos + dist;
 
                 if (currentPos > goalPos) {
-                    Vector2 tang = getTangent(currentT + ((i - 1) * currentTInterval));
-                    return tang;
+                    return getTangent(currentT + ((i - 1) * currentTInterval));
                 }
                 lastPos = currentPos;
                 lastPoint = currentPoint;

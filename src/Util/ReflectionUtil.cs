@@ -212,14 +212,12 @@ namespace Util
             Type tgtType = typeof(TargetType);
             FieldInfo field = GetCachedFieldInfo(tgtType, varName);
 
-            ValueType val = (ValueType)field.GetValue(null);
-            return val;
+            return (ValueType)field.GetValue(null);
         }
         public static object GetStaticVarByName(Type tgtType, string varName)
         {
             FieldInfo field = GetCachedFieldInfo(tgtType, varName);
-            object val = field.GetValue(null);
-            return val;
+            return field.GetValue(null);
         }
         private static FieldInfo GetCachedFieldInfo(Type tgtType, string varName)
         {
@@ -239,8 +237,7 @@ namespace Util
                 TargetCache[varName] = GetDeepField(tgtType, varName, ALL_FLAGS);
             }
 
-            FieldInfo field = TargetCache[varName];
-            return field;
+            return TargetCache[varName];
         }
 
         public static MethodInfo GetAnyMethod(this Type methodHolder, string methodName, params Type[] methodTypes)

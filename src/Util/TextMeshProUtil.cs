@@ -11,8 +11,7 @@ namespace Util
     {
         public static float getLineHeight(this TMP_TextInfo textInfo)
         {
-            float lineHeight = textInfo.lineInfo[0].ascender - textInfo.lineInfo[0].descender;
-            return lineHeight;
+            return textInfo.lineInfo[0].ascender - textInfo.lineInfo[0].descender;
         }
 
         public static bool isLeft(this TextAlignmentOptions alignment)
