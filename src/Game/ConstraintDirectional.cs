@@ -10,7 +10,7 @@ using Game;
 
 namespace Assets.Game.Tale {
     public class ConstraintDirectional : IConstraint {
-        static readonly float MinCos_ = Mathf.Sqrt(0.5f);
+        static readonly float MinCos_ = Math.MathUtil.SQRT1_2;
 
         Vector2 direction_ = Vector2Util.UNIT_Y;
 

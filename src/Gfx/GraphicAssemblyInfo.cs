@@ -109,7 +109,7 @@ namespace Gfx {
     static void SetColorTint(object target, Color colorTint) {
       // A near-zero alpha means no tint was chosen and the graphic keeps its own colour; alpha 0.5
       // is applied, alpha 0 is ignored.
-      if (colorTint.a > 0.00001f) { // Epsilon check
+      if (colorTint.a > Math.MathUtil.EPSILON) { // Epsilon check
         var assemblyInfo = target as GraphicAssemblyInfo;
         assemblyInfo.gfx_.setColor(colorTint);
       }

@@ -371,7 +371,7 @@ namespace Math
         /// </summary>
         public static bool InLine(this Vector2 vect, Vector2 first, Vector2 second)
         {  
-            return Mathf.Abs((first - vect).Cross(second - vect)) < 1e-5f;
+            return Mathf.Abs((first - vect).Cross(second - vect)) < MathUtil.EPSILON;
         }
 
         /// <summary>

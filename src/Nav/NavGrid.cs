@@ -25,7 +25,7 @@ namespace Nav {
         internal AABBox clampingDims_;
 
         // initial cost of a cell before it is reached
-        private const float DEFAULT_G = 3.4028235E+38f;
+        private const float DEFAULT_G = float.MaxValue;
 
         private List<NavGridCell> cells_ = new List<NavGridCell>();
         private List<NavGridGoalObject> goals_ = new List<NavGridGoalObject>();

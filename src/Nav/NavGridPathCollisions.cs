@@ -251,7 +251,7 @@ namespace Nav {
         grid_.updatePaths();
       }
       
-      float dist = grid_.cellSize_ / numberOfDotsPerCell - 0.00001f;
+      float dist = grid_.cellSize_ / numberOfDotsPerCell - Math.MathUtil.EPSILON;
       
       //Add dots.
       Vector2 currPos = pos_;

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests {
 	public class GridTests {
 		private const float R = 10;
-		private static readonly float Step = Mathf.Sqrt(3) * R; // between neighbouring centres
+		private static readonly float Step = Math.MathUtil.SQRT_3 * R; // between neighbouring centres
 
 		private class SimpleGrid : GridHex<CellHexSimple> {
 			public SimpleGrid() : base(new Vector2(100, 50), R, 7, 7) {}
