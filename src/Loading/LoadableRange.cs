@@ -63,8 +63,8 @@ namespace Loading
             node["N"] = this.name_;
             // Saved as text in the Range.ToString "[start, end]" layout, with round-trip precision and
             // invariant culture, so that Math.Range.Parse reads it back.
-            node["P"] = "[" + this.param_.start_.ToString("R", System.Globalization.CultureInfo.InvariantCulture) + ", "
-                + this.param_.end_.ToString("R", System.Globalization.CultureInfo.InvariantCulture) + "]";
+            node["P"] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0:R}, {1:R}]",
+                this.param_.start_, this.param_.end_);
             return node;
         }
 

@@ -64,9 +64,7 @@ namespace Loading
             node["N"] = this.name_;
             // Saved in the Vector2.ToString "(x, y)" layout, with round-trip precision and invariant
             // culture.
-            node["P"] = string.Format(CultureInfo.InvariantCulture, "({0}, {1})",
-                this.param_.x.ToString("R", CultureInfo.InvariantCulture),
-                this.param_.y.ToString("R", CultureInfo.InvariantCulture));
+            node["P"] = string.Format(CultureInfo.InvariantCulture, "({0:R}, {1:R})", this.param_.x, this.param_.y);
             return node;
         }
 

@@ -53,10 +53,8 @@ public class LoadableVector4 : LoadableParam<UnityEngine.Vector4> {
     protected override JsonNode doToJson() {
         JsonNode json = Json.Create();
         json["N"]  = name_;
-        json["P"] = "(" + param_.x.ToString("R", CultureInfo.InvariantCulture) + ", " +
-                    param_.y.ToString("R", CultureInfo.InvariantCulture) + ", " +
-                    param_.z.ToString("R", CultureInfo.InvariantCulture) + ", " +
-                    param_.w.ToString("R", CultureInfo.InvariantCulture) + ")";
+        json["P"] = string.Format(CultureInfo.InvariantCulture, "({0:R}, {1:R}, {2:R}, {3:R})",
+                                  param_.x, param_.y, param_.z, param_.w);
         return json;
     }
 
