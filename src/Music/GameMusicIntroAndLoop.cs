@@ -66,7 +66,7 @@ namespace Music {
     }
     
     internal override bool isPlaying() {
-      return id_ != null;
+      return SoundMgr.Instance_.isPlaying(id_);
     }
     
     internal override string getName() {

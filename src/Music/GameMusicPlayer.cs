@@ -167,12 +167,9 @@ public class GameMusicPlayer : LoadableDataObject {
   }
 
   private void ageOtherMusic(GameMusic music) {
-    int prev = nextIndex_ - indexSinceLastPlayed_[music.getName()];
     indexSinceLastPlayed_[music.getName()] = nextIndex_;
-    // Increment overall song count if this wasn't an attempted replay.
-    if (prev >= minimumSongsBeforeReplay_) {
-      ++nextIndex_;
-    }
+    // Increment overall song count for every song, early replays too, so the others keep aging.
+    ++nextIndex_;
   }
 
   public void update(float elapsedTime) {

@@ -71,6 +71,12 @@ namespace Sound {
       }
     }
 
+    // False once the piece is stopped, has faded out or, played once, has come to its end.
+    public bool isPlaying(SoundId id) {
+      Music music;
+      return id != null && musics_.TryGetValue(id.id_, out music) && music.channel_.isPlaying();
+    }
+
     public void update(float elapsedTime) {
       finished_.Clear();
       foreach (var pair in musics_) {

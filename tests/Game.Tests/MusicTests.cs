@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
 using Loading;
 using Music;
 using Sound;
@@ -41,6 +43,24 @@ namespace Game.Tests {
 			Assert.Contains(first[0], new[] { "Menu1", "Menu2" });
 			Assert.Contains(second[0], new[] { "Menu1", "Menu2" });
 			Assert.NotEqual(first[0], second[0]);
+
+			// Fewer songs than SongsBeforeReplay: each pick still goes to the song heard longest ago
+			for (int i = 0; i < 6; i++) {
+				GameMusicPlayer.Instance_.playGameMusic();
+				GameMusicPlayer.Instance_.playMenuMusic();
+				SoundMgr.Instance_.update(SoundMgr.MUSIC_FADE_OUT_TIME + 0.1f);
+				Assert.NotEqual(second[0], PlayingClips()[0]);
+				second = PlayingClips();
+			}
+
+			// A song played once stops playing at its end
+			GameMusicPlayer.Instance_.playSurvivalMusic();
+			GameMusic song = typeof(GameMusicPlayer).GetField("currMusic_", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMusicPlayer.Instance_) as GameMusic;
+			MethodInfo isPlaying = typeof(GameMusic).GetMethod("isPlaying", BindingFlags.Instance | BindingFlags.NonPublic);
+			Assert.True((bool)isPlaying.Invoke(song, null));
+			float playTime = (float)typeof(GameMusic).GetMethod("getPlayTime", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(song, null);
+			Thread.Sleep((int)(playTime * 1000f) + 100);
+			Assert.False((bool)isPlaying.Invoke(song, null));
 		}
 	}
 }
