@@ -581,6 +581,14 @@ namespace Collision
             DIST.x = lhs.pos_.x - rhs.pos_.x - rhs.p1_.x;
             DIST.y = lhs.pos_.y - rhs.pos_.y - rhs.p1_.y;
             var proj = Vector2Util.Dot(DIST, rhs.dir_);
+            if (proj < 0)
+            {
+                proj = 0;
+            }
+            else if (proj > rhs.length_)
+            {
+                proj = rhs.length_;
+            }
             outAxis.x = rhs.dir_.x * proj - DIST.x;
             outAxis.y = rhs.dir_.y * proj - DIST.y;
             var dist = outAxis.magnitude;

@@ -45,6 +45,9 @@ namespace Game.Tests {
 			Assert.Equal(1f, Mathf.Abs(axis.x), 4);
 			Assert.Equal(0.5f, box.getOverlap(new CollisionPoly(new Vector2(1.5f, 0.2f), new Vector2(1, 1)), ref axis), 4);
 			Assert.Equal(1f, Mathf.Abs(axis.x), 4);
+			// A circle past the end of a ray overlaps it from the end point (5,0)
+			Assert.Equal(3f - Mathf.Sqrt(5f), new CollisionCircle(new Vector2(7, 1), 3).getOverlap(new CollisionRay(new Vector2(-5, 0), new Vector2(5, 0)), ref axis), 4);
+			Assert.Equal(new Vector2(-2, -1).normalized.x, axis.x, 4);
 			CollisionShape triangle = new CollisionTriangle(new Vector2(0, 0), new Vector2(4, 0), new Vector2(0, 4));
 			Assert.Equal(0.25f, triangle.getOverlap(new CollisionPoly(new Vector2(2, -0.75f), new Vector2(1, 1)), ref axis), 4);
 			Assert.Equal(1f, Mathf.Abs(axis.y), 4);
