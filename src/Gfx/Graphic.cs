@@ -504,14 +504,14 @@ public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
     return timeRatio_;
   }
 
-  // Gets the time it takes one animation cycle to pass through, and thus the
-  // entire animation frame.
+  // Gets the time it takes the current animation cycle to pass through at the
+  // time ratio, and thus the entire animation frame.
   public virtual float getTimeToFinishLoop() {
     float result = 0.0f;
     Animation sharedAnimation = gameObj_.GetComponent<Animation>();
     if (sharedAnimation != null) {
       foreach (AnimationState state in sharedAnimation) {
-        result += (state.time % state.length) * state.speed;
+        result += (state.length - state.time % state.length) / timeRatio_;
       }
     }
     return result;
@@ -626,10 +626,12 @@ public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
     alpha = Mathf.Clamp01(alpha);
     if (alpha_ != alpha) {
       alpha_ = alpha;
+      Transform parent = gameObj_.transform.parent;
       detachChildren();
       setAlphaToChildren();
       setAlphaToGameObject();
       attachChildren();
+      gameObj_.transform.SetParent(parent, false);
     }
   }
 
@@ -694,10 +696,12 @@ public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
 
   public void setColor(Color color) {
     alpha_ = color.a;
+    Transform parent = gameObj_.transform.parent;
     detachChildren();
     setColorToChildren(color);
     setColorToGameObject(color);
     attachChildren();
+    gameObj_.transform.SetParent(parent, false);
   }
 
   protected void setColorToChildren(Color color) {

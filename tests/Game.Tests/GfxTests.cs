@@ -30,12 +30,18 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void NonUniformScaleReachesGrandchildren() {
+		public void ChildrenFollowTheirParentsScaleAndPlace() {
 			Graphic parent = Square(), child = Square(), grandchild = Square();
 			child.addChild(ref grandchild);
 			parent.addChild(ref child);
 			parent.setScale(2f, 3f);
 			Assert.Equal(new Vector2(2f, 3f), parent.getChildren()[0].getChildren()[0].getScale());
+
+			// A child faded or coloured by itself still moves with its parent
+			parent.getChildren()[0].setAlpha(0.5f);
+			parent.getChildren()[0].setColor(ColorUtil.BLUE);
+			parent.moveTo(new Vector2(100f, 50f));
+			Assert.Equal(new Vector2(100f, 50f), parent.getChildren()[0].getPosition());
 		}
 
 		[Fact]
