@@ -221,11 +221,11 @@ namespace Util
             if (callbackInfo.m_bLeaderboardFound != 0)
             {
                 // A board that was not found is cached too, so later requests for that name are
-                // answered at once.
+                // answered at once. A lookup that failed to reach Steam is not, so it is made again.
                 steamLeaderboards_[leaderboardName] = callbackInfo.m_hSteamLeaderboard;
                 found = true;
             }
-            else
+            else if (!IOFailure)
             {
                 steamLeaderboards_[leaderboardName] = NULL_LEADERBOARD;
             }

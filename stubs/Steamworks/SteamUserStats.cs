@@ -77,8 +77,9 @@ namespace Steamworks
 
         public static SteamAPICall_t FindLeaderboard(string name)
         {
-            SteamLeaderboard_t handle;
-            bool found = SteamStandIn.LeaderboardHandles_.TryGetValue(name, out handle);
+            // Offline, the call fails with an IO failure and carries no board.
+            SteamLeaderboard_t handle = default;
+            bool found = SteamStandIn.Online_ && SteamStandIn.LeaderboardHandles_.TryGetValue(name, out handle);
             return SteamAPI.QueueResult(new LeaderboardFindResult_t { m_hSteamLeaderboard = handle, m_bLeaderboardFound = (byte)(found ? 1 : 0) });
         }
 

@@ -29,9 +29,15 @@ namespace Game.Tests {
 			SteamStandIn.SetOnline(false);
 			steam.setScore("Board_Test", 70, ok => log.Add("up " + ok));
 			SteamAPI.RunCallbacks();
+			// A board first looked up offline is found once back online
+			SteamStandIn.CreateLeaderboard("Board_Later");
+			steam.setScore("Board_Later", 10, ok => log.Add("later " + ok));
+			SteamAPI.RunCallbacks();
 			SteamStandIn.SetOnline(true);
+			steam.setScore("Board_Later", 10, ok => log.Add("later " + ok));
+			for (int i = 0; i < 2; i++) SteamAPI.RunCallbacks();
 
-			Assert.Equal(new[] { "up True", "up True", "score 50", "rank 1", "up False" }, log);
+			Assert.Equal(new[] { "up True", "up True", "score 50", "rank 1", "up False", "later False", "later True" }, log);
 		}
 
 		[Fact]
