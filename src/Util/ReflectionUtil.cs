@@ -286,10 +286,10 @@ namespace Util
                 return NO_METHODS_KEY;
             }
 
-            StringBuilder sb = new StringBuilder(methodTypes[0].Name);
+            StringBuilder sb = new StringBuilder(methodTypes[0].FullName);
             for (int i = 1, l = methodTypes.Length; i < l; i++)
             {
-                sb.Append(methodTypes[i].Name);
+                sb.Append(',').Append(methodTypes[i].FullName);
             }
 
             return sb.ToString();

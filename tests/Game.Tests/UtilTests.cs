@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Loading;
 using Util;
@@ -24,6 +25,13 @@ namespace Game.Tests {
 			Assert.Equal(1, ReflectionUtil.GetSubclasses(typeof(LoadableParam<int>)).Count(t => t == typeof(LoadableInt)));
 			Assert.DoesNotContain(typeof(System.ICloneable), ReflectionUtil.GetSubclasses(typeof(System.ICloneable)));
 			Assert.DoesNotContain(typeof(System.ICloneable), ReflectionUtil.GetSubclasses(typeof(System.ICloneable)));
+		}
+
+		[Fact]
+		public void MethodLookupsTellApartTheGenericArgumentsOfTheirTypes() {
+			System.Type sums = typeof(Enumerable);
+			Assert.Equal(typeof(int), sums.GetAnyMethod("Sum", typeof(IEnumerable<int>)).ReturnType);
+			Assert.Equal(typeof(long), sums.GetAnyMethod("Sum", typeof(IEnumerable<long>)).ReturnType);
 		}
 	}
 }
