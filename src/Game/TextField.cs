@@ -779,7 +779,8 @@ namespace Ui
             //--------------------------------------------------
             public bool onCut(Input.InputAction action, Input.InputState state)
             {
-                if (hasFocus_ && isCtrlDown_)
+                if (hasFocus_ && isCtrlDown_ &&
+                    cursorStart_ != cursorEnd_)
                 {
                     Util.ClipboardUtil.ToClipboard(text_.ToString(Math.MathUtil.MinCopy(cursorStart_, cursorEnd_), Math.MathUtil.AbsCopy(cursorEnd_ - cursorStart_)));
                     replaceSelectionWith("");

@@ -548,14 +548,14 @@ namespace GameUtil
         private bool onMouseWheel(UnityEngine.Vector2 delta)
         {
             // Positive y lowers historyIndex_ toward the newest line; zero or negative y raises it
-            // toward older lines, clamped between 0 and the last history index.
+            // toward older lines, clamped between 0 and the last history index (0 when empty).
             if (delta.y > 0.0f)
             {
                 historyIndex_ = MathUtil.ClampCopy(historyIndex_ - 1, 0, history_.Count - 1);
             }
             else
             {
-                historyIndex_ = MathUtil.ClampCopy(historyIndex_ + 1, 0, history_.Count - 1);
+                historyIndex_ = MathUtil.ClampCopy(historyIndex_ + 1, 0, MathUtil.MaxCopy(history_.Count - 1, 0));
             }
             updateHistory();
             return false;

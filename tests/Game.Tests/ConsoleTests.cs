@@ -57,6 +57,10 @@ namespace Game.Tests {
 
 			Assert.Equal(new[] { 5 }, got);
 			Assert.Empty(Field<List<string>>("history_"));
+			// Scrolling the emptied history toward older lines, then running a command, still shows it
+			InputHost.Send(EventType.ScrollWheel, scroll: -1f);
+			Run("h");
+			Assert.NotEmpty(Field<List<string>>("history_"));
 		}
 
 		[Fact]

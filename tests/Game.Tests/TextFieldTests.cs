@@ -59,6 +59,8 @@ namespace Game.Tests {
 			Chord(KeyCode.LeftControl, KeyCode.X);
 			Assert.Equal("hel", field.getText());
 			InputHost.Tap(KeyCode.Home);
+			// Cutting with nothing selected leaves the clipboard as it was
+			Chord(KeyCode.LeftControl, KeyCode.X);
 			Chord(KeyCode.LeftControl, KeyCode.V);
 			InputHost.Tap(KeyCode.V);
 
