@@ -342,8 +342,8 @@ namespace Nav {
         public List<NavGridCell> getCellsInShape(CollisionShape shape) {
             List<NavGridCell> cells = new List<NavGridCell>();
             AABBox bounds = shape.getBounds();
-            int topRow = Mathf.CeilToInt((bounds.t_ - dims_.b_) / cellSize_);
-            int rightRow = Mathf.CeilToInt((bounds.r_ - dims_.l_) / cellSize_);
+            int topRow = Mathf.CeilToInt((bounds.t_ - dims_.b_) / cellSize_) - 1;
+            int rightRow = Mathf.CeilToInt((bounds.r_ - dims_.l_) / cellSize_) - 1;
             int bottomRow = Mathf.FloorToInt((bounds.b_ - dims_.b_) / cellSize_);
             int leftRow = Mathf.FloorToInt((bounds.l_ - dims_.l_) / cellSize_);
             if (topRow >= rows_) {

@@ -18,6 +18,8 @@ namespace Game.Tests {
 			for (int y = -2; y <= 1; y++) {
 				NavGridCellObjectArea.CreateObstacle(grid, new Vector2(0, y));
 			}
+			// A shape covering one cell exactly marks that cell alone, not the ones it touches
+			Assert.Single(grid.getCellsInShape(new Collision.CollisionPoly(new Vector2(1, 1), new Vector2(0.5f, 0.5f))));
 			NavGridGoalObject goal = grid.createGoalObject(new Vector2(-2, -2), false);
 			Vector2 start = new Vector2(2, -2);
 			Assert.InRange(grid.getDistanceFromGoal(start), 10f, 14f);
