@@ -254,6 +254,7 @@ public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
     initialAlphas_.AddRange(o.initialAlphas_);
 
     if (EditorUtilWrapper.IN_GAME_MODE) {
+      Transform parent = o.gameObj_.transform.parent;
       o.detachChildren();
       this.gameObj_ = GameObjectUtil.CloneGameObjWithSharedMaterials(
         o.gameObj_
@@ -269,6 +270,7 @@ public class Graphic : Affectable<Graphic>, IFadeable, ICloneable {
       initialChildAlphas_.AddRange(o.initialChildAlphas_);
 
       o.attachChildren();
+      o.gameObj_.transform.SetParent(parent, false);
       this.attachChildren();
     }
   }

@@ -37,9 +37,10 @@ namespace Game.Tests {
 			parent.setScale(2f, 3f);
 			Assert.Equal(new Vector2(2f, 3f), parent.getChildren()[0].getChildren()[0].getScale());
 
-			// A child faded or coloured by itself still moves with its parent
+			// A child faded, coloured or cloned by itself still moves with its parent
 			parent.getChildren()[0].setAlpha(0.5f);
 			parent.getChildren()[0].setColor(ColorUtil.BLUE);
+			parent.getChildren()[0].Clone();
 			parent.moveTo(new Vector2(100f, 50f));
 			Assert.Equal(new Vector2(100f, 50f), parent.getChildren()[0].getPosition());
 		}
