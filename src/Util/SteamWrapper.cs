@@ -279,7 +279,7 @@ namespace Util
             for (int i = 0; i < callbackInfo.m_cEntryCount; i++)
             {
                 LeaderboardEntry_t entry;
-                SteamUserStats.GetDownloadedLeaderboardEntry(callbackInfo.m_hSteamLeaderboardEntries, 0, out entry, null, 0);
+                SteamUserStats.GetDownloadedLeaderboardEntry(callbackInfo.m_hSteamLeaderboardEntries, i, out entry, null, 0);
                 entries.Add(entry);
             }
 
